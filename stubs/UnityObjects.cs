@@ -106,6 +106,8 @@ namespace UnityEngine
             return default;
         }
 
+        public T[] GetComponents<T>() => owner.components.OfType<T>().ToArray();
+
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             if (!includeInactive && !owner.activeInHierarchy) return default;
