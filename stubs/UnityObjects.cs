@@ -87,6 +87,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() => transform.GetComponent<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => transform.GetComponentInChildren<T>(includeInactive);
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => transform.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => transform.GetComponentInParent<T>();
         public bool CompareTag(string t) => tag == t;
     }
@@ -119,6 +120,18 @@ namespace UnityEngine
                 if (found != null) return found;
             }
             return default;
+        }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            List<T> found = new List<T>();
+            if (includeInactive || owner.activeInHierarchy)
+            {
+                found.AddRange(GetComponents<T>());
+                foreach (Transform child in transform.children)
+                    found.AddRange(child.GetComponentsInChildren<T>(includeInactive));
+            }
+            return found.ToArray();
         }
 
         public T GetComponentInParent<T>()

@@ -12,6 +12,11 @@ public class GameData : ScriptableObject { }
 public class GameAction : ScriptableObject
 {
     public virtual void Action(MonoBehaviour actionCaller) { }
+
+    /// <summary>
+    /// Run for a caller on behalf of a giver, such as the one whose hit caused it.
+    /// </summary>
+    public virtual void Action(MonoBehaviour actionCaller, MonoBehaviour giver) { Action(actionCaller); }
 }
 
 public static class GameActionExtensions

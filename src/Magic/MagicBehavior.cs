@@ -80,19 +80,10 @@ public class MagicCustomController : MonoBehaviour
 
     protected virtual void Awake()
     {
-        foreach (MagicBehavior behavior in AllBehaviors(transform))
+        foreach (MagicBehavior behavior in GetComponentsInChildren<MagicBehavior>(true))
         {
             behavior.LinkDependencies();
         }
-    }
-
-    static IEnumerable<MagicBehavior> AllBehaviors(Transform t)
-    {
-        foreach (MagicBehavior b in t.GetComponents<MagicBehavior>())
-            yield return b;
-        for (int i = 0; i < t.childCount; i++)
-            foreach (MagicBehavior b in AllBehaviors(t.GetChild(i)))
-                yield return b;
     }
 
     protected virtual void OnEnable()

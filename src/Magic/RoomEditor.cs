@@ -149,19 +149,10 @@ namespace Magic.Worldmap
         {
             if (!Rooms.Contains(room))
                 Rooms.Add(room);
-            foreach (IOnMakeMap maker in AllMakers(roomRoot.transform))
+            foreach (IOnMakeMap maker in roomRoot.GetComponentsInChildren<IOnMakeMap>(true))
             {
                 maker.OnMakeMap(room);
             }
-        }
-
-        static IEnumerable<IOnMakeMap> AllMakers(Transform t)
-        {
-            foreach (IOnMakeMap maker in t.GetComponents<IOnMakeMap>())
-                yield return maker;
-            for (int i = 0; i < t.childCount; i++)
-                foreach (IOnMakeMap maker in AllMakers(t.GetChild(i)))
-                    yield return maker;
         }
     }
 }
