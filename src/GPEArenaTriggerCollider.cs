@@ -4,7 +4,7 @@
 using UnityEngine;
 public class GPEArenaTriggerCollider : MonoBehaviour
 {
-    public GPEArenaManager arenaManager;
+    public GpeArena arenaManager;
 
     private void OnTriggerEnter2D(Collider2D collision)
     {

@@ -97,7 +97,7 @@ public class GpeArena : GPETrigger, ILinkedObject, IOnEnable, IOnUpdate, IOnMake
     public void OnEnableBehavior()
     {
         // Custom-trigger arenas never register for room changes.
-        if (allData.CurrentData.launchType == LaunchArenaType.Automatic)
+        if (allData.CurrentData.launchType == LaunchArenaType.WhenPlayerEnterRoom)
         {
             // A player may not exist yet at enable, so registration waits until GetFirstPlayer
             // returns non-null.
@@ -125,7 +125,7 @@ public class GpeArena : GPETrigger, ILinkedObject, IOnEnable, IOnUpdate, IOnMake
         }
     }
 
-    void LaunchArena()
+    public void LaunchArena()
     {
         // This prevents a relaunch while running; a stopped arena can be launched again.
         if (isStarted)
@@ -144,7 +144,7 @@ public class GpeArena : GPETrigger, ILinkedObject, IOnEnable, IOnUpdate, IOnMake
         isStarted = true;
         needToSendEvent = true;
 
-        if (allData.CurrentData.cameraLockType == CameraLockType.Frame)
+        if (allData.CurrentData.cameraLockType == CameraLockType.CustomCameraFrame)
         {
             if (CameraFrame == null)
             {
@@ -170,7 +170,7 @@ public class GpeArena : GPETrigger, ILinkedObject, IOnEnable, IOnUpdate, IOnMake
         isStarted = false;
         needToSendEvent = true;
 
-        if (allData.CurrentData.cameraLockType == CameraLockType.Frame)
+        if (allData.CurrentData.cameraLockType == CameraLockType.CustomCameraFrame)
         {
             if (CameraFrame != null)
             {
@@ -236,7 +236,7 @@ public class GpeArena : GPETrigger, ILinkedObject, IOnEnable, IOnUpdate, IOnMake
 
     public void OnMakeMap(RoomData roomData)
     {
-        if (allData.CurrentData.cameraLockType != CameraLockType.Frame)
+        if (allData.CurrentData.cameraLockType != CameraLockType.CustomCameraFrame)
         {
             return;
         }

@@ -8,7 +8,7 @@ using UnityEngine;
 public class GpeArenaData : GameData
 {
     public CameraLockType cameraLockType;
-    public LaunchArenaType launchType = LaunchArenaType.Automatic;
+    public LaunchArenaType launchType = LaunchArenaType.WhenPlayerEnterRoom;
 
     public List<GameAction> OnLaunchArena;
     public List<GameAction> OnStopArena;

@@ -3,7 +3,6 @@
  * zero.
  */
 using Magic.Gameplay;
-using RenraNix.Povs;
 using UnityEngine;
 
 [System.Flags]

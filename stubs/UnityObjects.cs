@@ -99,6 +99,7 @@ namespace UnityEngine
         public GameObject gameObject => owner;
         public Transform transform => owner.transform;
         public string tag { get => owner.tag; set => owner.tag = value; }
+        public bool CompareTag(string t) => owner.tag == t;
 
         public T GetComponent<T>()
         {
@@ -222,6 +223,8 @@ namespace UnityEngine
     }
 
     public class Sprite : Object { }
+
+    public class Camera : Behaviour { }
 
     public class SpriteRenderer : Behaviour
     {

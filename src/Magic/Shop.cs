@@ -57,13 +57,13 @@ public class RandomList : ScriptableObject
         List<ObjectAndWeight> picked = new List<ObjectAndWeight>();
         int total = 0;
         foreach (ObjectAndWeight entry in objects)
-            total += Mathf.Max(0, entry.weight);
+            total += Math.Max(0, entry.weight);
         for (int n = 0; n < count && total > 0; n++)
         {
             int roll = rand.Next(total);
             foreach (ObjectAndWeight entry in objects)
             {
-                roll -= Mathf.Max(0, entry.weight);
+                roll -= Math.Max(0, entry.weight);
                 if (roll < 0)
                 {
                     picked.Add(entry);

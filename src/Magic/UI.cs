@@ -66,7 +66,7 @@ namespace Magic.UI
                 MagicDebug.DebugLogError("Dialog launched without lines", anchor);
                 return;
             }
-            lines = maxLines < 0 ? dialogLines : dialogLines.GetRange(0, Mathf.Min(maxLines, dialogLines.Count));
+            lines = maxLines < 0 ? dialogLines : dialogLines.GetRange(0, Math.Min(maxLines, dialogLines.Count));
             this.needConfirmation = needConfirmation;
             Anchor = anchor;
             ShowLine(0);

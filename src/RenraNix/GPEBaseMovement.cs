@@ -199,6 +199,16 @@ namespace RenraNix
             overrideNextMove = force;
         }
 
+        public override void AddInstantMovement(Vector2 force)
+        {
+            InstantMoveTo(GetPosition() + (Vector3)force * constMoveInstant);
+        }
+
+        public override Vector2 GetAvrLastMove()
+        {
+            return lastMove;
+        }
+
         protected Vector2 lastPos = Vector2.zero;
         protected Vector2 lastMove = Vector2.zero;
         public float constMoveInstant = 0.01f;
