@@ -50,7 +50,7 @@ public class RandomPickableSpawner : BasicObjectSpawner, ILootable, IOnStart
 
         if (buyableRandomList)
         {
-            chosenOnes = GetBuyable(rand);
+            chosenOnes = GetBuyable(rand, buyableRandomList, randomListObjSelected);
         }
 
         return chosenOnes;
@@ -93,6 +93,7 @@ public class RandomPickableSpawner : BasicObjectSpawner, ILootable, IOnStart
     {
         List<BuyableItem> chosenOnes = GetChosenOnes(ID);
 
+        RandomBuyable = chosenOnes ?? new List<BuyableItem>();
         List<MagicAsset> dynamicRefs = new List<MagicAsset>();
 
         // Loading is skipped in edit mode, where this component also runs because of
