@@ -8,7 +8,7 @@ using UnityEngine;
 using RenraNix.Link;
 using Magic.Helpers;
 
-public class Timeline_GPETriggerActivation : RenraNix.GPETrigger, RenraNix.Link.ILinkedObject
+public class Timeline_GPETriggerActivation : RenraNix.GPETrigger, RenraNix.Link.ILinkedObject, IOnUpdate
 {
     MagicEvent eventToSend;
     bool needToSendEvent = false;

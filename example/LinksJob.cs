@@ -1,0 +1,159 @@
+// Linked level elements: a lever and a pressure plate send their events through linkers to
+// receivers; input buttons start a cinematic; a timeline call spawns a crate.
+using System;
+using Magic.Packages.MagicLoading.Runtime.Loading;
+using Magic.RoomEditor;
+using Magic.UI;
+using Magic.Worldmap;
+using RenraNix;
+using RenraNix.Link;
+using UnityEngine;
+
+static class LinksJob
+{
+    public static void Run()
+    {
+        UserControllableSimple player = Level.Player<UserControllableSimple>("Player", new Vector3(0, 0));
+        GameObject camera = Level.Make("Camera", Vector3.zero);
+        camera.AddComponent<Camera>();
+        camera.AddComponent<PlayerCamera>();
+        camera.SetActive(true);
+
+        // A lever linked to three receivers: a light, a gate animator and a camera frame.
+        GameObject leverObj = Level.Make("Lever", new Vector3(5, 0));
+        Level.Box(leverObj, 2, 2, true);
+        GPELever lever = leverObj.AddComponent<GPELever>();
+        lever.inputNeed = leverObj.AddComponent<InputListener>();
+        lever.type = GPELever.LeverType.OnOff;
+
+        GameObject light = Level.Make("Light", new Vector3(5, 3));
+        GameObject lightSwitch = Level.Make("LightSwitch", new Vector3(5, 3));
+        ActiveGameObjectOnTrigger lightReceiver = lightSwitch.AddComponent<ActiveGameObjectOnTrigger>();
+        lightReceiver.targets = new[] { light };
+        lightReceiver.activationType = ActiveGameObjectOnTrigger.ActivationType.Enable;
+        lightReceiver.initialActivationState = ActiveGameObjectOnTrigger.InitialActitionType.Disable;
+
+        GameObject gate = Level.Make("Gate", new Vector3(7, 0));
+        Animator gateAnimator = gate.AddComponent<Animator>();
+        ChangeAnimatorParamOnTrigger gateReceiver = gate.AddComponent<ChangeAnimatorParamOnTrigger>();
+        gateReceiver.animator = gateAnimator;
+        gateReceiver.parameterType = ChangeAnimatorParamOnTrigger.ParamType.Bool;
+        gateReceiver.paramName = "Open";
+        gateReceiver.boolParam = true;
+
+        GameObject room = Level.Make("Room", Vector3.zero);
+        GameObject frameObj = Level.Make("FrameBlock", new Vector3(6, 0), room.transform);
+        frameObj.AddComponent<MagicCustomController>();
+        CameraFrame frame = frameObj.AddComponent<CameraFrame>();
+        CameraFrameAutoSetup frameReceiver = frameObj.AddComponent<CameraFrameAutoSetup>();
+        frameReceiver.blockDirection = BlockDirection.Horizontal;
+        frameObj.SetActive(true);
+        room.SetActive(true);
+        WorldMap.MakeMap(new RoomData { name = "Room", origin = new Vector2Int(-2, -2), mapSize = new Vector2Int(20, 8) }, room);
+        Debug.Log($"map made: camera frame {frame.width}x{frame.height}, enabled {frame.enabled}");
+
+        GPELinkerMultiReceiver leverLink = Level.Make("LeverLink", Vector3.zero).AddComponent<GPELinkerMultiReceiver>();
+        leverLink.AddSenderObject(lever, new Vector3Int(5, 0, 0));
+        leverLink.AddEventReceiver(lightReceiver, new Vector3Int(5, 3, 0));
+        leverLink.AddEventReceiver(gateReceiver, new Vector3Int(7, 0, 0));
+        leverLink.AddEventReceiver(frameReceiver, new Vector3Int(6, 0, 0));
+
+        // A pressure plate with two single-receiver linkers: a bridge and a hint on screen.
+        GameObject plateObj = Level.Make("Plate", new Vector3(10, 0));
+        Level.Box(plateObj, 1, 1, true);
+        GPEPresurePlate plate = plateObj.AddComponent<GPEPresurePlate>();
+        plate.collidingCol = plateObj.AddComponent<CollidingEnumerator>();
+        plate.deactivateLinkerAfterEvent = false;
+
+        GameObject bridge = Level.Make("Bridge", new Vector3(12, 0));
+        GameObject bridgeSwitch = Level.Make("BridgeSwitch", new Vector3(12, 0));
+        ActiveGameObjectOnTrigger bridgeReceiver = bridgeSwitch.AddComponent<ActiveGameObjectOnTrigger>();
+        bridgeReceiver.targets = new[] { bridge };
+        bridgeReceiver.activationType = ActiveGameObjectOnTrigger.ActivationType.Switch;
+        bridgeReceiver.initialActivationState = ActiveGameObjectOnTrigger.InitialActitionType.Disable;
+
+        UIModule hint = Level.Make("Hint", Vector3.zero).AddComponent<UIModule>();
+        UIModuleStateOnTrigger hintReceiver = Level.Make("HintSwitch", Vector3.zero).AddComponent<UIModuleStateOnTrigger>();
+        hintReceiver.targets = new[] { hint };
+        hintReceiver.activationType = UIModuleStateOnTrigger.ActivationType.Switch;
+
+        foreach (ILinkedObject receiver in new ILinkedObject[] { bridgeReceiver, hintReceiver })
+        {
+            GPELinker plateLink = Level.Make("PlateLink", Vector3.zero).AddComponent<GPELinker>();
+            plateLink.AddSenderObject(plate, new Vector3Int(10, 0, 0));
+            plateLink.AddEventReceiver(receiver, default);
+            plate.OnAttachToLink(plateLink);
+            plateLink.gameObject.SetActive(true);
+        }
+
+        // Two buttons that start a cinematic, and a timeline call that spawns a crate.
+        GameObject buttons = Level.Make("Buttons", new Vector3(20, 0));
+        InputListener left = Level.Make("LeftButton", new Vector3(20, 0), buttons.transform).AddComponent<InputListener>();
+        Level.Box(left.gameObject, 1, 1, true);
+        InputListener right = Level.Make("RightButton", new Vector3(24, 0), buttons.transform).AddComponent<InputListener>();
+        Level.Box(right.gameObject, 1, 1, true);
+        left.gameObject.SetActive(true);
+        right.gameObject.SetActive(true);
+        SendLinkEventOnInputListeners buttonSender = buttons.AddComponent<SendLinkEventOnInputListeners>();
+        buttonSender.listeners = new[] { left, right };
+        ActivateTimeline cinematicReceiver = Level.Make("Cinematic", Vector3.zero).AddComponent<ActivateTimeline>();
+        cinematicReceiver.customTimeline = cinematicReceiver.gameObject.AddComponent<CustomTimelineCinematic>();
+        cinematicReceiver.customTimeline.duration = 0.1f;
+        GPELinker buttonLink = Level.Make("ButtonLink", Vector3.zero).AddComponent<GPELinker>();
+        buttonLink.AddSenderObject(buttonSender, default);
+        buttonLink.AddEventReceiver(cinematicReceiver, default);
+
+        GameObject cratePrefab = new GameObject("Crate");
+        cratePrefab.SetActive(false);
+        cratePrefab.AddComponent<SpriteRenderer>();
+        MagicAsset crate = ScriptableObject.CreateInstance<MagicAsset>();
+        crate.prefab = cratePrefab;
+        Timeline_GPETriggerActivation timelineSender = Level.Make("TimelineSignal", Vector3.zero).AddComponent<Timeline_GPETriggerActivation>();
+        ObjectSpawnOnTrigger spawner = Level.Make("CrateSpawner", new Vector3(30, 2)).AddComponent<ObjectSpawnOnTrigger>();
+        spawner.toSpawnOnTrigger = new System.Collections.Generic.List<MagicAsset> { crate };
+        GPELinker timelineLink = Level.Make("TimelineLink", Vector3.zero).AddComponent<GPELinker>();
+        timelineLink.AddSenderObject(timelineSender, default);
+        timelineLink.AddEventReceiver(spawner, default);
+
+        foreach (GameObject go in new[] { leverObj, light, lightSwitch, gate, plateObj, bridge, bridgeSwitch, hint.gameObject, hintReceiver.gameObject,
+            leverLink.gameObject, buttons, cinematicReceiver.gameObject, buttonLink.gameObject, timelineSender.gameObject, spawner.gameObject, timelineLink.gameObject })
+            go.SetActive(true);
+        Level.Frames(1);
+        Action leverState = () => Debug.Log($"  light active {light.activeSelf}, gate Open {gateAnimator.GetBool("Open")}, camera frame enabled {frame.enabled}");
+        Action plateState = () => Debug.Log($"  bridge active {bridge.activeSelf}, hint displayed {hint.IsDisplay}");
+        Debug.Log("start:"); leverState(); plateState();
+
+        player.transform.position = new Vector3(5, 0);
+        Level.Frames(2);
+        player.PressUse();
+        Level.Frames(2);
+        Debug.Log("lever switched on:"); leverState();
+        player.PressUse();
+        Level.Frames(2);
+        Debug.Log("lever switched off (an off lever sends nothing, the receivers keep their state):"); leverState();
+
+        player.transform.position = new Vector3(10, 0);
+        Level.Frames(3);
+        Debug.Log("player entered the plate:"); plateState();
+        player.transform.position = new Vector3(15, 0);
+        Level.Frames(3);
+        Debug.Log("player left the plate:"); plateState();
+
+        player.transform.position = new Vector3(24, 0);
+        Level.Frames(2);
+        player.PressUse();
+        Level.Frames(1);
+        Debug.Log($"right button pressed: cinematic playing {cinematicReceiver.customTimeline.IsPlaying}, input blocked {InputHandlerHelper.NoInput}");
+        Level.Frames(10);
+        Debug.Log($"after the cinematic: playing {cinematicReceiver.customTimeline.IsPlaying}, input blocked {InputHandlerHelper.NoInput}");
+
+        timelineSender.SendEventToTrigger();
+        Level.Frames(5);
+        SpriteRenderer spawned = UnityEngine.Object.FindObjectOfType<SpriteRenderer>();
+        Debug.Log("timeline signal sent: " + (spawned ? "crate spawned at " + spawned.transform.position : "no crate"));
+
+        // A harmless mistake: a linker given no receiver keeps the one it has.
+        timelineLink.AddEventReceiver(null, default);
+        Debug.Log($"null receiver ignored, linker still sends to {timelineLink.GetReceiverObject}");
+    }
+}
