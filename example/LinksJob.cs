@@ -24,6 +24,7 @@ static class LinksJob
         Level.Box(leverObj, 2, 2, true);
         GPELever lever = leverObj.AddComponent<GPELever>();
         lever.inputNeed = leverObj.AddComponent<InputListener>();
+        lever.animator = leverObj.AddComponent<Animator>();
         lever.type = GPELever.LeverType.OnOff;
 
         GameObject light = Level.Make("Light", new Vector3(5, 3));
@@ -119,7 +120,7 @@ static class LinksJob
             leverLink.gameObject, buttons, cinematicReceiver.gameObject, buttonLink.gameObject, timelineSender.gameObject, spawner.gameObject, timelineLink.gameObject })
             go.SetActive(true);
         Level.Frames(1);
-        Action leverState = () => Debug.Log($"  light active {light.activeSelf}, gate Open {gateAnimator.GetBool("Open")}, camera frame enabled {frame.enabled}");
+        Action leverState = () => Debug.Log($"  lever animator Activate {lever.animator.GetBool("Activate")} Deactivate {lever.animator.GetBool("Deactivate")}, light active {light.activeSelf}, gate Open {gateAnimator.GetBool("Open")}, camera frame enabled {frame.enabled}");
         Action plateState = () => Debug.Log($"  bridge active {bridge.activeSelf}, hint displayed {hint.IsDisplay}");
         Debug.Log("start:"); leverState(); plateState();
 

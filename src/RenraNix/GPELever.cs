@@ -71,6 +71,7 @@ namespace RenraNix
             {
                 activated = false;
             }
+            animator.SetTrigger(activated ? activateTriggerIndex : deactivateTriggerIndex);
         }
 
         public MagicEvent SendEvent()
