@@ -61,3 +61,23 @@ public static class Level
         Frames(1);
     }
 }
+
+/// <summary>
+/// An action of the level that prints its text and its caller when run.
+/// </summary>
+public class LogAction : GameAction
+{
+    public string text;
+
+    public static LogAction Make(string text)
+    {
+        LogAction action = ScriptableObject.CreateInstance<LogAction>();
+        action.text = text;
+        return action;
+    }
+
+    public override void Action(MonoBehaviour actionCaller)
+    {
+        Debug.Log("  [action] " + text + " (" + (actionCaller ? actionCaller.name : "no caller") + ")");
+    }
+}

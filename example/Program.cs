@@ -11,6 +11,7 @@ static class Program
         var jobs = new Dictionary<string, Action>
         {
             ["links"] = LinksJob.Run,
+            ["doors"] = DoorsJob.Run,
         };
         foreach (var job in jobs.Where(j => args.Length == 0 || args.Contains(j.Key)))
         {
