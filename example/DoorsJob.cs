@@ -18,11 +18,8 @@ public static class DoorsJob
     /// </summary>
     public static T Door<T>(string name, Vector3 position, float angle, params BaseDoor.BaseDoorCouple[] couples) where T : BaseDoor
     {
-        if (room == null)
-        {
-            room = new RoomData { name = "DoorRoom", origin = new Vector2Int(0, 100), mapSize = new Vector2Int(60, 20) };
-            WorldMap.MakeMap(room, new GameObject("DoorRoom"));
-        }
+        room = room ?? new RoomData { name = "DoorRoom", origin = new Vector2Int(0, 100), mapSize = new Vector2Int(60, 20) };
+        WorldMap.MakeMap(room, new GameObject("DoorRoom"));
         GameObject go = Level.Make(name, position);
         go.transform.rotation = Quaternion.Euler(0, 0, angle);
         go.AddComponent<MagicCustomController>();

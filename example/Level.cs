@@ -36,7 +36,9 @@ public static class Level
     public static T Player<T>(string name, Vector3 position) where T : UserControllableSimple
     {
         GameObject go = Make(name, position);
+        go.tag = "Player";
         go.AddComponent<MagicCustomController>().controllerType = "Player";
+        go.AddComponent<Magic.RoomEditor.RoomChangeDetector>();
         T user = go.AddComponent<T>();
         go.AddComponent<Rigidbody2D>().gravityScale = 0;
         Box(go, 1, 1, false);
@@ -58,6 +60,7 @@ public static class Level
         foreach (GameObject go in built)
             Object.Destroy(go);
         built.Clear();
+        Magic.Worldmap.WorldMap.Rooms.Clear();
         Frames(1);
     }
 }
