@@ -13,6 +13,7 @@ static class Program
             ["links"] = LinksJob.Run,
             ["doors"] = DoorsJob.Run,
             ["arenas"] = ArenasJob.Run,
+            ["teleporters"] = TeleportersJob.Run,
         };
         foreach (var job in jobs.Where(j => args.Length == 0 || args.Contains(j.Key)))
         {
