@@ -14,6 +14,7 @@ static class Program
             ["doors"] = DoorsJob.Run,
             ["arenas"] = ArenasJob.Run,
             ["teleporters"] = TeleportersJob.Run,
+            ["dialogs"] = DialogsJob.Run,
         };
         foreach (var job in jobs.Where(j => args.Length == 0 || args.Contains(j.Key)))
         {
