@@ -15,6 +15,7 @@ static class Program
             ["arenas"] = ArenasJob.Run,
             ["teleporters"] = TeleportersJob.Run,
             ["dialogs"] = DialogsJob.Run,
+            ["shop"] = ShopJob.Run,
         };
         foreach (var job in jobs.Where(j => args.Length == 0 || args.Contains(j.Key)))
         {
