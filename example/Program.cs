@@ -16,6 +16,7 @@ static class Program
             ["teleporters"] = TeleportersJob.Run,
             ["dialogs"] = DialogsJob.Run,
             ["shop"] = ShopJob.Run,
+            ["platforms"] = PlatformsJob.Run,
         };
         foreach (var job in jobs.Where(j => args.Length == 0 || args.Contains(j.Key)))
         {
