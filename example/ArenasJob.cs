@@ -49,14 +49,6 @@ public static class ArenasJob
         return receiver;
     }
 
-    static ActiveGameObjectOnTrigger Shows(GameObject target)
-    {
-        ActiveGameObjectOnTrigger receiver = Level.Make("Show" + target.name, Vector3.zero).AddComponent<ActiveGameObjectOnTrigger>();
-        receiver.targets = new[] { target };
-        receiver.gameObject.SetActive(true);
-        return receiver;
-    }
-
     public static void Run()
     {
         RoomData room = new RoomData { name = "ArenaRoom", origin = new Vector2Int(0, 0), mapSize = new Vector2Int(30, 12) };
@@ -81,7 +73,7 @@ public static class ArenasJob
         rageWatch.Link(brute.gameObject);
         GPELinker rageLink = Level.Make("RageLink", Vector3.zero).AddComponent<GPELinker>();
         rageLink.AddSenderObject(rageWatch, default);
-        rageLink.AddEventReceiver(Shows(rage), default);
+        rageLink.AddEventReceiver(LinksJob.Receiver(rage, ActiveGameObjectOnTrigger.ActivationType.Enable), default);
 
         GameObject chest = Level.Make("RewardChest", new Vector3(15, 1));
         chest.AddComponent<MagicCustomController>();
@@ -92,7 +84,7 @@ public static class ArenasJob
         clearWatch.controllerType = "Enemy";
         GPELinker rewardLink = Level.Make("RewardLink", Vector3.zero).AddComponent<GPELinker>();
         rewardLink.AddSenderObject(clearWatch, default);
-        rewardLink.AddEventReceiver(Shows(chest), default);
+        rewardLink.AddEventReceiver(LinksJob.Receiver(chest, ActiveGameObjectOnTrigger.ActivationType.Enable), default);
         foreach (GameObject go in new[] { rageWatch.gameObject, rageLink.gameObject, clearWatch.gameObject, rewardLink.gameObject })
             go.SetActive(true);
         Level.Frames(1);

@@ -69,15 +69,10 @@ public static class DoorsJob
         gate.gameObject.SetActive(true);
         UserControllableSimple player = Level.Player<UserControllableSimple>("Player", new Vector3(2, 101));
 
-        GameObject leverObj = Level.Make("GateLever", new Vector3(2, 101));
-        Level.Box(leverObj, 2, 2, true);
-        GPELever lever = leverObj.AddComponent<GPELever>();
-        lever.inputNeed = leverObj.AddComponent<InputListener>();
-        lever.animator = leverObj.AddComponent<Animator>();
+        GPELever lever = LinksJob.Lever("GateLever", new Vector3(2, 101));
         GPELinker link = Level.Make("GateLink", Vector3.zero).AddComponent<GPELinker>();
         link.AddSenderObject(lever, default);
         link.AddEventReceiver(gate, default);
-        leverObj.SetActive(true);
         link.gameObject.SetActive(true);
         Level.Frames(2);
         string gateTiles() => Tiles(new Vector3(10, 101), Vector3.up, 5);

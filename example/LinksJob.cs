@@ -9,8 +9,31 @@ using RenraNix;
 using RenraNix.Link;
 using UnityEngine;
 
-static class LinksJob
+public static class LinksJob
 {
+    /// <summary>
+    /// An on-off lever used from two units around it, with its animator.
+    /// </summary>
+    public static GPELever Lever(string name, Vector3 position)
+    {
+        GameObject go = Level.Make(name, position);
+        Level.Box(go, 2, 2, true);
+        GPELever lever = go.AddComponent<GPELever>();
+        lever.inputNeed = go.AddComponent<InputListener>();
+        lever.animator = go.AddComponent<Animator>();
+        go.SetActive(true);
+        return lever;
+    }
+
+    public static ActiveGameObjectOnTrigger Receiver(GameObject target, ActiveGameObjectOnTrigger.ActivationType type)
+    {
+        ActiveGameObjectOnTrigger receiver = Level.Make("Switch" + target.name, Vector3.zero).AddComponent<ActiveGameObjectOnTrigger>();
+        receiver.targets = new[] { target };
+        receiver.activationType = type;
+        receiver.gameObject.SetActive(true);
+        return receiver;
+    }
+
     public static void Run()
     {
         UserControllableSimple player = Level.Player<UserControllableSimple>("Player", new Vector3(0, 0));
@@ -20,18 +43,10 @@ static class LinksJob
         camera.SetActive(true);
 
         // A lever linked to three receivers: a light, a gate animator and a camera frame.
-        GameObject leverObj = Level.Make("Lever", new Vector3(5, 0));
-        Level.Box(leverObj, 2, 2, true);
-        GPELever lever = leverObj.AddComponent<GPELever>();
-        lever.inputNeed = leverObj.AddComponent<InputListener>();
-        lever.animator = leverObj.AddComponent<Animator>();
-        lever.type = GPELever.LeverType.OnOff;
+        GPELever lever = Lever("Lever", new Vector3(5, 0));
 
         GameObject light = Level.Make("Light", new Vector3(5, 3));
-        GameObject lightSwitch = Level.Make("LightSwitch", new Vector3(5, 3));
-        ActiveGameObjectOnTrigger lightReceiver = lightSwitch.AddComponent<ActiveGameObjectOnTrigger>();
-        lightReceiver.targets = new[] { light };
-        lightReceiver.activationType = ActiveGameObjectOnTrigger.ActivationType.Enable;
+        ActiveGameObjectOnTrigger lightReceiver = Receiver(light, ActiveGameObjectOnTrigger.ActivationType.Enable);
         lightReceiver.initialActivationState = ActiveGameObjectOnTrigger.InitialActitionType.Disable;
 
         GameObject gate = Level.Make("Gate", new Vector3(7, 0));
@@ -67,10 +82,7 @@ static class LinksJob
         plate.deactivateLinkerAfterEvent = false;
 
         GameObject bridge = Level.Make("Bridge", new Vector3(12, 0));
-        GameObject bridgeSwitch = Level.Make("BridgeSwitch", new Vector3(12, 0));
-        ActiveGameObjectOnTrigger bridgeReceiver = bridgeSwitch.AddComponent<ActiveGameObjectOnTrigger>();
-        bridgeReceiver.targets = new[] { bridge };
-        bridgeReceiver.activationType = ActiveGameObjectOnTrigger.ActivationType.Switch;
+        ActiveGameObjectOnTrigger bridgeReceiver = Receiver(bridge, ActiveGameObjectOnTrigger.ActivationType.Switch);
         bridgeReceiver.initialActivationState = ActiveGameObjectOnTrigger.InitialActitionType.Disable;
 
         UIModule hint = Level.Make("Hint", Vector3.zero).AddComponent<UIModule>();
@@ -116,7 +128,7 @@ static class LinksJob
         timelineLink.AddSenderObject(timelineSender, default);
         timelineLink.AddEventReceiver(spawner, default);
 
-        foreach (GameObject go in new[] { leverObj, light, lightSwitch, gate, plateObj, bridge, bridgeSwitch, hint.gameObject, hintReceiver.gameObject,
+        foreach (GameObject go in new[] { light, gate, plateObj, bridge, hint.gameObject, hintReceiver.gameObject,
             leverLink.gameObject, buttons, cinematicReceiver.gameObject, buttonLink.gameObject, timelineSender.gameObject, spawner.gameObject, timelineLink.gameObject })
             go.SetActive(true);
         Level.Frames(1);

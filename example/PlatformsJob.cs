@@ -32,25 +32,35 @@ public static class PlatformsJob
         return body.gameObject.AddComponent<GPEBaseMovement>();
     }
 
-    static string V(Vector3 v) => $"({v.x:0.00}, {v.y:0.00})";
-
-    public static void Run()
+    /// <summary>
+    /// A platform pushed to the right at speed 2 once activated, carrying what touches it.
+    /// </summary>
+    public static PlatformMover Lift(Vector3 position)
     {
-        // A moving platform and its rider.
-        Rigidbody2D lift = Body("Lift", new Vector3(0, 1200), 3, 1);
+        Rigidbody2D lift = Body("Lift", position, 3, 1);
         lift.drag = 1;
         lift.gameObject.AddComponent<RegisterControllers>();
         PlatformMover mover = lift.gameObject.AddComponent<PlatformMover>();
         mover.platformMover_direction = new Vector2(1, 0);
         mover.platformMover_speed = 2;
         lift.gameObject.SetActive(true);
+        return mover;
+    }
+
+    static string V(Vector3 v) => $"({v.x:0.00}, {v.y:0.00})";
+
+    public static void Run()
+    {
+        // A moving platform and its rider.
+        PlatformMover mover = Lift(new Vector3(0, 1200));
+        Transform lift = mover.transform;
         UserControllableSimple rider = Level.Player<UserControllableSimple>("Rider", new Vector3(0, 1200.9f));
         Level.Frames(2);
         mover.ActivatePlatformMover();
         for (int second = 1; second <= 2; second++)
         {
             Level.Frames(50);
-            Debug.Log($"lift after {second} s: lift {V(lift.transform.position)}, rider {V(rider.transform.position)}");
+            Debug.Log($"lift after {second} s: lift {V(lift.position)}, rider {V(rider.transform.position)}");
         }
         mover.DeactivatePlatformMover();
         Level.Frames(1);
@@ -131,17 +141,12 @@ public static class PlatformsJob
         wheelMove.gameObject.SetActive(true);
         orbitMove.gameObject.SetActive(true);
 
-        GameObject leverObj = Level.Make("Lever", new Vector3(85, 1200));
-        Level.Box(leverObj, 2, 2, true);
-        GPELever lever = leverObj.AddComponent<GPELever>();
-        lever.inputNeed = leverObj.AddComponent<InputListener>();
-        lever.animator = leverObj.AddComponent<Animator>();
+        GPELever lever = LinksJob.Lever("Lever", new Vector3(85, 1200));
         lever.type = GPELever.LeverType.OneUse;
         GPELinkerMultiReceiver link = Level.Make("Link", Vector3.zero).AddComponent<GPELinkerMultiReceiver>();
         link.AddSenderObject(lever, default);
         link.AddEventReceiver(wheel, default);
         link.AddEventReceiver(orbit, default);
-        leverObj.SetActive(true);
         link.gameObject.SetActive(true);
         UserControllableSimple player = Level.Player<UserControllableSimple>("Player", new Vector3(85, 1200));
         Level.Frames(10);

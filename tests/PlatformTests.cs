@@ -10,21 +10,16 @@ public class PlatformTests : System.IDisposable
     [Fact]
     public void MovingPlatformCarriesItsRider()
     {
-        Rigidbody2D lift = PlatformsJob.Body("Lift", new Vector3(0, 1300), 3, 1);
-        lift.drag = 1;
-        lift.gameObject.AddComponent<RegisterControllers>();
-        PlatformMover mover = lift.gameObject.AddComponent<PlatformMover>();
-        mover.platformMover_direction = new Vector2(1, 0);
-        mover.platformMover_speed = 2;
-        lift.gameObject.SetActive(true);
+        PlatformMover mover = PlatformsJob.Lift(new Vector3(0, 1300));
+        Transform lift = mover.transform;
         UserControllableSimple rider = Level.Player<UserControllableSimple>("Rider", new Vector3(0, 1300.9f));
         Level.Frames(2);
 
         mover.ActivatePlatformMover();
         Level.Frames(50);
 
-        Assert.True(lift.transform.position.x > 0.5f);
-        Assert.InRange(rider.transform.position.x - lift.transform.position.x, -0.1f, 0.1f);
+        Assert.True(lift.position.x > 0.5f);
+        Assert.InRange(rider.transform.position.x - lift.position.x, -0.1f, 0.1f);
     }
 
     [Fact]
