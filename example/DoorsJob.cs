@@ -19,7 +19,8 @@ public static class DoorsJob
     public static T Door<T>(string name, Vector3 position, float angle, params BaseDoor.BaseDoorCouple[] couples) where T : BaseDoor
     {
         room = room ?? new RoomData { name = "DoorRoom", origin = new Vector2Int(0, 100), mapSize = new Vector2Int(60, 20) };
-        WorldMap.MakeMap(room, new GameObject("DoorRoom"));
+        if (!WorldMap.Rooms.Contains(room))
+            WorldMap.Rooms.Add(room);
         GameObject go = Level.Make(name, position);
         go.transform.rotation = Quaternion.Euler(0, 0, angle);
         go.AddComponent<MagicCustomController>();
