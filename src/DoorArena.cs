@@ -39,7 +39,7 @@ public class DoorArena : BaseDoor, ILinkedObject, IOnStart
     {
         base.Awake();
         // Arena doors start in the open state whatever the base Awake set.
-        doorState = 0;
+        doorState = DoorState.Opened;
     }
 
     public override void OnEnable()

@@ -3,6 +3,7 @@
  * zero.
  */
 using Magic.Gameplay;
+using RenraNix.Povs;
 using UnityEngine;
 
 [System.Flags]

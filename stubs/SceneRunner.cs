@@ -216,7 +216,7 @@ namespace UnityEngine.SceneManagement
                 if (!self || !self.gameObject.activeInHierarchy && phase == "Enter") continue;
                 object arg = trigger ? (object)other : new Collision2D { collider = other, relativeVelocity = relative };
                 foreach (Component c in self.gameObject.components.ToList())
-                    if (c is MonoBehaviour mb && mb.enabled)
+                    if (c is MonoBehaviour mb)
                         Send(mb, (trigger ? "OnTrigger" : "OnCollision") + phase + "2D", arg);
             }
         }

@@ -59,6 +59,7 @@ namespace UnityEngine
             this.name = name;
             transform = new Transform();
             transform.Attach(this);
+            components.Add(transform);
             SceneRunner.objects.Add(this);
         }
 

@@ -32,9 +32,14 @@ namespace UnityEngine
         float torque;
 
         public Vector2 position { get => transform.position; set => transform.position = value; }
+        /// <summary>Follows the transform: a rotation written there is what the body reads next.</summary>
         public float rotation
         {
-            get => rot;
+            get
+            {
+                if (Quaternion.Euler(0, 0, rot).eulerAngles.z != transform.rotation.eulerAngles.z) rot = transform.rotation.eulerAngles.z;
+                return rot;
+            }
             set { rot = value; transform.rotation = Quaternion.Euler(0, 0, value); }
         }
 
@@ -72,7 +77,7 @@ namespace UnityEngine
             else if ((constraints & RigidbodyConstraints2D.FreezeRotation) == 0)
             {
                 angularVelocity += torque / mass * dt * (180f / (float)Math.PI);
-                if (angularVelocity != 0) rotation = rot + angularVelocity * dt;
+                if (angularVelocity != 0) rotation += angularVelocity * dt;
             }
             force = Vector2.zero;
             torque = 0;

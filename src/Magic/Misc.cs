@@ -154,7 +154,18 @@ public class CinematicManager : SerializedSingletonMagic<CinematicManager>
 /// </summary>
 public class ArenaActionData : GameData
 {
-    public List<GameAction> actions = new List<GameAction>();
+}
+
+/// <summary>
+/// A door's doorState is -1 while closed, otherwise the direction it opened to.
+/// </summary>
+public static class DoorState
+{
+    public const int Opened = 0;
+}
+
+namespace RenraNix.Povs
+{
 }
 
 namespace Magic.StateMachine

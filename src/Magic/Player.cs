@@ -2,7 +2,7 @@
  * Players and what they use. A UserControllableSimple is listed by PlayerSpawner while enabled.
  * An InputListener sits on a trigger collider: a player entering is near, leaving is gone, and
  * the use input of a near player runs toRunOnPress, unless input is blocked or the listener is
- * disabled. An InputListenerTrigger turns a listener's calls into Near, Leave and Activate.
+ * disabled. A disabled listener still keeps who is near, but calls nobody. An InputListenerTrigger turns a listener's calls into Near, Leave and Activate.
  */
 using System;
 using System.Collections.Generic;
@@ -102,14 +102,15 @@ public class InputListener : MonoBehaviour
         if (user != null && !near.Contains(user))
         {
             near.Add(user);
-            toRunOnNear?.Invoke(user);
+            if (enabled)
+                toRunOnNear?.Invoke(user);
         }
     }
 
     void OnTriggerExit2D(Collider2D other)
     {
         UserControllableSimple user = other.GetComponentInParent<MagicCustomController>()?.GetComponentInChildren<UserControllableSimple>();
-        if (user != null && near.Remove(user))
+        if (user != null && near.Remove(user) && enabled)
         {
             toRunOnLeave?.Invoke(user);
         }

@@ -23,19 +23,15 @@ namespace Magic.UI
 
     public class UIModule : MonoBehaviour
     {
-        bool isDisplay;
-
-        public bool IsDisplay => isDisplay;
+        public bool IsDisplay => gameObject.activeSelf;
 
         public virtual void DisplayUI(bool instant = true)
         {
-            isDisplay = true;
             gameObject.SetActive(true);
         }
 
         public virtual void HideUI(bool instant = true)
         {
-            isDisplay = false;
             gameObject.SetActive(false);
         }
     }
