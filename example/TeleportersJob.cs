@@ -57,7 +57,11 @@ public static class TeleportersJob
             player.PressUse();
             Level.Frames(1);
             Debug.Log($"{what}: input blocked {InputHandlerHelper.NoInput}, portal flash {portal.GetBool("Flash")}, screen {FadeTransitionManager.singleton.alpha:0.0}");
-            Level.Frames(90);
+            // The portal's animation takes the flash, as the engine's animator takes a trigger.
+            portal.ResetTrigger(Animator.StringToHash("Flash"));
+            Level.Frames(40);
+            Debug.Log($"  in the transition: player at {player.transform.position}, screen {FadeTransitionManager.singleton.alpha:0.0}");
+            Level.Frames(50);
             Debug.Log($"  player at {player.transform.position}, input blocked {InputHandlerHelper.NoInput}, respawn point {FastRespawnManager.singleton.lastRespawnPos}, screen {FadeTransitionManager.singleton.alpha:0.0}");
         }
         Use(new Vector3(0, 300), "cave teleporter used");
