@@ -1,7 +1,8 @@
-// Arenas: one starts when the player enters its room, closes its door and locks the camera, ends
-// when both enemies are killed, and a reward appears; it does not start again when the player
+// Arenas: one starts when the player enters its room, closes its door, spawns a brute and locks
+// the camera, ends when both enemies are killed, and a reward appears; it does not start again when the player
 // comes back. A second one starts on its trigger collider.
 using System.Collections.Generic;
+using Magic.Packages.MagicLoading.Runtime.Loading;
 using Magic.RoomEditor;
 using Magic.Worldmap;
 using RenraNix;
@@ -38,15 +39,35 @@ public static class ArenasJob
         return arena;
     }
 
-    public static DamageReceiver Enemy(string name, Vector3 position, float life)
+    /// <summary>
+    /// An enemy; an inactive one serves as a spawner's prefab.
+    /// </summary>
+    public static DamageReceiver Enemy(string name, Vector3 position, float life, bool active = true)
     {
         GameObject go = Level.Make(name, position);
         go.AddComponent<MagicCustomController>().controllerType = "Enemy";
         go.AddComponent<ClassicHealthManager>().maxLife = life;
         go.AddComponent<DeathManager>();
         DamageReceiver receiver = go.AddComponent<DamageReceiver>();
-        go.SetActive(true);
+        go.SetActive(active);
         return receiver;
+    }
+
+    /// <summary>
+    /// A spawner of the enemy on its activation event, with a rage watcher under it that sends
+    /// once the spawned enemy's life is at or under lifeValue.
+    /// </summary>
+    public static WaitForHealthAndSendEvent RageSpawner(DamageReceiver prefab, Vector3 position, float lifeValue)
+    {
+        ObjectSpawnOnTrigger spawner = Level.Make(prefab.name + "Spawner", position).AddComponent<ObjectSpawnOnTrigger>();
+        MagicAsset asset = ScriptableObject.CreateInstance<MagicAsset>();
+        asset.prefab = prefab.gameObject;
+        spawner.toSpawnOnTrigger = new List<MagicAsset> { asset };
+        WaitForHealthAndSendEvent rageWatch = Level.Make("RageWatch", position, spawner.transform).AddComponent<WaitForHealthAndSendEvent>();
+        rageWatch.lifeValueTrigger = lifeValue;
+        rageWatch.gameObject.SetActive(true);
+        spawner.gameObject.SetActive(true);
+        return rageWatch;
     }
 
     public static void Run()
@@ -56,7 +77,6 @@ public static class ArenasJob
         CameraFrame frame = arena.GetComponent<CameraFrame>();
         Debug.Log($"map made: arena at {arena.transform.position}, camera frame {frame.width}x{frame.height}, enabled {frame.enabled}");
         DamageReceiver grunt = Enemy("Grunt", new Vector3(10, 3), 1);
-        DamageReceiver brute = Enemy("Brute", new Vector3(20, 3), 2);
 
         DoorArena door = DoorsJob.Door<DoorArena>("ArenaDoor", new Vector3(0, 1), 0, DoorsJob.Data(null, TileType.SPECIAL_GROUND));
         door.height = 3;
@@ -64,13 +84,13 @@ public static class ArenasJob
         GPELinkerMultiReceiver arenaLink = Level.Make("ArenaLink", Vector3.zero).AddComponent<GPELinkerMultiReceiver>();
         arenaLink.AddSenderObject(arena, default);
         arenaLink.AddEventReceiver(door, default);
-        arenaLink.gameObject.SetActive(true);
 
-        // The brute rages under half life; the reward chest appears when no enemy is left.
+        // The brute, spawned when the arena starts, rages under half life; the reward chest
+        // appears when no enemy is left.
         GameObject rage = Level.Make("RageAura", new Vector3(20, 3));
-        WaitForHealthAndSendEvent rageWatch = Level.Make("RageWatch", Vector3.zero).AddComponent<WaitForHealthAndSendEvent>();
-        rageWatch.lifeValueTrigger = 1;
-        rageWatch.Link(brute.gameObject);
+        WaitForHealthAndSendEvent rageWatch = RageSpawner(Enemy("Brute", Vector3.zero, 2, false), new Vector3(20, 3), 1);
+        arenaLink.AddEventReceiver(rageWatch.GetComponentInParent<ObjectSpawnOnTrigger>(), default);
+        arenaLink.gameObject.SetActive(true);
         GPELinker rageLink = Level.Make("RageLink", Vector3.zero).AddComponent<GPELinker>();
         rageLink.AddSenderObject(rageWatch, default);
         rageLink.AddEventReceiver(LinksJob.Receiver(rage, ActiveGameObjectOnTrigger.ActivationType.Enable), default);
@@ -85,7 +105,7 @@ public static class ArenasJob
         GPELinker rewardLink = Level.Make("RewardLink", Vector3.zero).AddComponent<GPELinker>();
         rewardLink.AddSenderObject(clearWatch, default);
         rewardLink.AddEventReceiver(LinksJob.Receiver(chest, ActiveGameObjectOnTrigger.ActivationType.Enable), default);
-        foreach (GameObject go in new[] { rageWatch.gameObject, rageLink.gameObject, clearWatch.gameObject, rewardLink.gameObject })
+        foreach (GameObject go in new[] { rageLink.gameObject, clearWatch.gameObject, rewardLink.gameObject })
             go.SetActive(true);
         Level.Frames(1);
 
@@ -97,6 +117,7 @@ public static class ArenasJob
         player.transform.position = new Vector3(5, 3);
         Level.Frames(30);
         State("player entered the room");
+        DamageReceiver brute = rageWatch.toListen.GetComponent<DamageReceiver>();
         grunt.ReceiveHit(sword);
         Level.Frames(3);
         State("grunt killed");

@@ -148,7 +148,8 @@ public class BasicObjectSpawner : MagicBehavior, IOnAwake
     }
 
     /// <summary>
-    /// Spawns each asset of ToSpawn here once it is loaded.
+    /// Spawns each asset of ToSpawn here once it is loaded, and hands each spawned object to
+    /// every INeedLinkFromSpawner under this spawner.
     /// </summary>
     public IEnumerator EffectiveSpawn()
     {
@@ -158,6 +159,9 @@ public class BasicObjectSpawner : MagicBehavior, IOnAwake
             while (!ResourceManager.IsAssetReadyToSpawn(asset))
                 yield return null;
             (GameObject go, PooledObject pooled) = PoolManager.Instantiate(asset, transform.position);
+            if (go)
+                foreach (INeedLinkFromSpawner needLink in GetComponentsInChildren<INeedLinkFromSpawner>(true))
+                    needLink.Link(go);
             MagicCustomController spawned = go ? go.GetComponentInChildren<MagicCustomController>() : null;
             if (spawned)
                 ApplyOnSpawned(spawned);
