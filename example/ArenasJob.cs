@@ -70,6 +70,26 @@ public static class ArenasJob
         return rageWatch;
     }
 
+    /// <summary>
+    /// A reward chest that appears, with its camera influence, once no enemy is left.
+    /// </summary>
+    public static ArenaReward Reward(Vector3 position)
+    {
+        GameObject chest = Level.Make("RewardChest", position);
+        chest.AddComponent<MagicCustomController>();
+        chest.AddComponent<DeathManager>();
+        ArenaReward reward = chest.AddComponent<ArenaReward>();
+        reward.cameraInfluence = Level.Make("CameraInfluence", position, chest.transform);
+        WaitForNoEnemiesAndSendEvent clearWatch = Level.Make("ClearWatch", Vector3.zero).AddComponent<WaitForNoEnemiesAndSendEvent>();
+        clearWatch.controllerType = "Enemy";
+        GPELinker rewardLink = Level.Make("RewardLink", Vector3.zero).AddComponent<GPELinker>();
+        rewardLink.AddSenderObject(clearWatch, default);
+        rewardLink.AddEventReceiver(LinksJob.Receiver(chest, ActiveGameObjectOnTrigger.ActivationType.Enable), default);
+        clearWatch.gameObject.SetActive(true);
+        rewardLink.gameObject.SetActive(true);
+        return reward;
+    }
+
     public static void Run()
     {
         RoomData room = new RoomData { name = "ArenaRoom", origin = new Vector2Int(0, 0), mapSize = new Vector2Int(30, 12) };
@@ -95,18 +115,9 @@ public static class ArenasJob
         rageLink.AddSenderObject(rageWatch, default);
         rageLink.AddEventReceiver(LinksJob.Receiver(rage, ActiveGameObjectOnTrigger.ActivationType.Enable), default);
 
-        GameObject chest = Level.Make("RewardChest", new Vector3(15, 1));
-        chest.AddComponent<MagicCustomController>();
-        chest.AddComponent<DeathManager>();
-        ArenaReward reward = chest.AddComponent<ArenaReward>();
-        reward.cameraInfluence = Level.Make("CameraInfluence", new Vector3(15, 1), chest.transform);
-        WaitForNoEnemiesAndSendEvent clearWatch = Level.Make("ClearWatch", Vector3.zero).AddComponent<WaitForNoEnemiesAndSendEvent>();
-        clearWatch.controllerType = "Enemy";
-        GPELinker rewardLink = Level.Make("RewardLink", Vector3.zero).AddComponent<GPELinker>();
-        rewardLink.AddSenderObject(clearWatch, default);
-        rewardLink.AddEventReceiver(LinksJob.Receiver(chest, ActiveGameObjectOnTrigger.ActivationType.Enable), default);
-        foreach (GameObject go in new[] { rageLink.gameObject, clearWatch.gameObject, rewardLink.gameObject })
-            go.SetActive(true);
+        rageLink.gameObject.SetActive(true);
+        ArenaReward reward = Reward(new Vector3(15, 1));
+        GameObject chest = reward.gameObject;
         Level.Frames(1);
 
         UserControllableSimple player = Level.Player<UserControllableSimple>("Player", new Vector3(-5, 3));

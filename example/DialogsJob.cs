@@ -39,7 +39,7 @@ public static class DialogsJob
         return go.AddComponent<T>();
     }
 
-    static SpeechBalloonTriggerData BalloonData(DialogLineSelector lines, bool whenNear, GameAction[] onLastLine)
+    public static SpeechBalloonTriggerData BalloonData(DialogLineSelector lines, bool whenNear, GameAction[] onLastLine)
     {
         SpeechBalloonTriggerData data = ScriptableObject.CreateInstance<SpeechBalloonTriggerData>();
         data.dialogLineSelector = lines;
@@ -49,6 +49,21 @@ public static class DialogsJob
         data.toDoWhenValidatingLastDialog = onLastLine;
         data.toDoWhenGoingTooFar = new GameAction[] { LogAction.Make("merchant: come back soon!") };
         return data;
+    }
+
+    /// <summary>
+    /// A usable item that shows its term on a text panel for its duration.
+    /// </summary>
+    public static DisplayText_UsableSceneItem Note(Vector3 position, string term, float duration)
+    {
+        DisplayText_UsableSceneItem note = Npc<DisplayText_UsableSceneItem>("Note", position);
+        note.termToDisplay = term;
+        note.textDuration = duration;
+        note.textUI = Level.Make("NoteText", Vector3.zero).AddComponent<SimpleTextUI>();
+        note.textUI.text = note.textUI.gameObject.AddComponent<Localize>();
+        note.textUI.anim = note.textUI.gameObject.AddComponent<Animator>();
+        note.gameObject.SetActive(true);
+        return note;
     }
 
     public static void Run()
@@ -149,13 +164,7 @@ public static class DialogsJob
         WalkTo(120);
 
         // A usable item that shows its text for a second.
-        DisplayText_UsableSceneItem note = Npc<DisplayText_UsableSceneItem>("Note", new Vector3(140, 400));
-        note.termToDisplay = "NOTE_THE_KEY_IS_UNDER_THE_ROCK";
-        note.textDuration = 1;
-        note.textUI = Level.Make("NoteText", Vector3.zero).AddComponent<SimpleTextUI>();
-        note.textUI.text = note.textUI.gameObject.AddComponent<Localize>();
-        note.textUI.anim = note.textUI.gameObject.AddComponent<Animator>();
-        note.gameObject.SetActive(true);
+        DisplayText_UsableSceneItem note = Note(new Vector3(140, 400), "NOTE_THE_KEY_IS_UNDER_THE_ROCK", 1);
         WalkTo(140);
         player.PressUse();
         Debug.Log($"note used: text shown {note.textUI.IsDisplay}, term {note.textUI.text.Term}, animation {note.textUI.anim.playingState}");

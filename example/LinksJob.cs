@@ -34,6 +34,52 @@ public static class LinksJob
         return receiver;
     }
 
+    /// <summary>
+    /// Use buttons under one object, whose presses each send one activation event.
+    /// </summary>
+    public static SendLinkEventOnInputListeners Buttons(Vector3 position, params Vector3[] buttonPositions)
+    {
+        GameObject buttons = Level.Make("Buttons", position);
+        SendLinkEventOnInputListeners sender = buttons.AddComponent<SendLinkEventOnInputListeners>();
+        sender.listeners = new InputListener[buttonPositions.Length];
+        for (int i = 0; i < buttonPositions.Length; i++)
+        {
+            sender.listeners[i] = Level.Make("Button" + i, buttonPositions[i], buttons.transform).AddComponent<InputListener>();
+            Level.Box(sender.listeners[i].gameObject, 1, 1, true);
+            sender.listeners[i].gameObject.SetActive(true);
+        }
+        buttons.SetActive(true);
+        return sender;
+    }
+
+    /// <summary>
+    /// A cinematic of that length, started by an activation event.
+    /// </summary>
+    public static ActivateTimeline Cinematic(float duration)
+    {
+        ActivateTimeline cinematic = Level.Make("Cinematic", Vector3.zero).AddComponent<ActivateTimeline>();
+        cinematic.customTimeline = cinematic.gameObject.AddComponent<CustomTimelineCinematic>();
+        cinematic.customTimeline.duration = duration;
+        cinematic.gameObject.SetActive(true);
+        return cinematic;
+    }
+
+    /// <summary>
+    /// A spawner of a crate, an object with a sprite, on its first activation event.
+    /// </summary>
+    public static ObjectSpawnOnTrigger CrateSpawner(Vector3 position, float delay)
+    {
+        GameObject cratePrefab = Level.Make("Crate", Vector3.zero);
+        cratePrefab.AddComponent<SpriteRenderer>();
+        MagicAsset crate = ScriptableObject.CreateInstance<MagicAsset>();
+        crate.prefab = cratePrefab;
+        ObjectSpawnOnTrigger spawner = Level.Make("CrateSpawner", position).AddComponent<ObjectSpawnOnTrigger>();
+        spawner.toSpawnOnTrigger = new System.Collections.Generic.List<MagicAsset> { crate };
+        spawner.spawnDelay = delay;
+        spawner.gameObject.SetActive(true);
+        return spawner;
+    }
+
     public static void Run()
     {
         UserControllableSimple player = Level.Player<UserControllableSimple>("Player", new Vector3(0, 0));
@@ -100,36 +146,20 @@ public static class LinksJob
         }
 
         // Two buttons that start a cinematic, and a timeline call that spawns a crate.
-        GameObject buttons = Level.Make("Buttons", new Vector3(20, 0));
-        InputListener left = Level.Make("LeftButton", new Vector3(20, 0), buttons.transform).AddComponent<InputListener>();
-        Level.Box(left.gameObject, 1, 1, true);
-        InputListener right = Level.Make("RightButton", new Vector3(24, 0), buttons.transform).AddComponent<InputListener>();
-        Level.Box(right.gameObject, 1, 1, true);
-        left.gameObject.SetActive(true);
-        right.gameObject.SetActive(true);
-        SendLinkEventOnInputListeners buttonSender = buttons.AddComponent<SendLinkEventOnInputListeners>();
-        buttonSender.listeners = new[] { left, right };
-        ActivateTimeline cinematicReceiver = Level.Make("Cinematic", Vector3.zero).AddComponent<ActivateTimeline>();
-        cinematicReceiver.customTimeline = cinematicReceiver.gameObject.AddComponent<CustomTimelineCinematic>();
-        cinematicReceiver.customTimeline.duration = 0.1f;
+        SendLinkEventOnInputListeners buttonSender = Buttons(new Vector3(20, 0), new Vector3(20, 0), new Vector3(24, 0));
+        ActivateTimeline cinematicReceiver = Cinematic(0.1f);
         GPELinker buttonLink = Level.Make("ButtonLink", Vector3.zero).AddComponent<GPELinker>();
         buttonLink.AddSenderObject(buttonSender, default);
         buttonLink.AddEventReceiver(cinematicReceiver, default);
 
-        GameObject cratePrefab = new GameObject("Crate");
-        cratePrefab.SetActive(false);
-        cratePrefab.AddComponent<SpriteRenderer>();
-        MagicAsset crate = ScriptableObject.CreateInstance<MagicAsset>();
-        crate.prefab = cratePrefab;
         Timeline_GPETriggerActivation timelineSender = Level.Make("TimelineSignal", Vector3.zero).AddComponent<Timeline_GPETriggerActivation>();
-        ObjectSpawnOnTrigger spawner = Level.Make("CrateSpawner", new Vector3(30, 2)).AddComponent<ObjectSpawnOnTrigger>();
-        spawner.toSpawnOnTrigger = new System.Collections.Generic.List<MagicAsset> { crate };
+        ObjectSpawnOnTrigger spawner = CrateSpawner(new Vector3(30, 2), 0);
         GPELinker timelineLink = Level.Make("TimelineLink", Vector3.zero).AddComponent<GPELinker>();
         timelineLink.AddSenderObject(timelineSender, default);
         timelineLink.AddEventReceiver(spawner, default);
 
         foreach (GameObject go in new[] { light, gate, plateObj, bridge, hint.gameObject, hintReceiver.gameObject,
-            leverLink.gameObject, buttons, cinematicReceiver.gameObject, buttonLink.gameObject, timelineSender.gameObject, spawner.gameObject, timelineLink.gameObject })
+            leverLink.gameObject, buttonLink.gameObject, timelineSender.gameObject, timelineLink.gameObject })
             go.SetActive(true);
         Level.Frames(1);
         Action leverState = () => Debug.Log($"  lever animator Activate {lever.animator.GetBool("Activate")} Deactivate {lever.animator.GetBool("Deactivate")}, light active {light.activeSelf}, gate Open {gateAnimator.GetBool("Open")}, camera frame enabled {frame.enabled}");

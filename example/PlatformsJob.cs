@@ -47,6 +47,59 @@ public static class PlatformsJob
         return mover;
     }
 
+    /// <summary>
+    /// A platform that falls at speed 5 once its delay after StartFalling is over.
+    /// </summary>
+    public static FallingPlatform Falling(Vector3 position, float delay)
+    {
+        Rigidbody2D fallBody = Body("FallingPlatform", position, 3, 1);
+        fallBody.drag = 2;
+        fallBody.constraints = RigidbodyConstraints2D.FreezeAll;
+        fallBody.gameObject.AddComponent<RegisterControllers>();
+        FallingPlatform falling = fallBody.gameObject.AddComponent<FallingPlatform>();
+        falling.delay = delay;
+        falling.platformMover_direction = new Vector2(0, -1);
+        falling.platformMover_speed = 5;
+        fallBody.gameObject.SetActive(true);
+        return falling;
+    }
+
+    /// <summary>
+    /// A rock with a 30 degree limit, which it stops at when blocking and falls past otherwise,
+    /// and which recentres over a second, half a second after nothing is on it.
+    /// </summary>
+    public static UnstablePlatform Rock(string name, Vector3 position, bool block)
+    {
+        Rigidbody2D body = Body(name, position, 4, 1);
+        body.constraints = RigidbodyConstraints2D.FreezePosition;
+        body.gravityScale = 1;
+        UnstablePlatform rock = body.gameObject.AddComponent<UnstablePlatform>();
+        rock.rotationLimit = 30;
+        rock.blockAtRotationLimit = block;
+        rock.autoRecenter = true;
+        rock.autoCenterDelay = 0.5f;
+        rock.maxDurationAutoCenter = 1;
+        body.gameObject.SetActive(true);
+        return rock;
+    }
+
+    /// <summary>
+    /// An element that goes round its targets at speed 4 once activated.
+    /// </summary>
+    public static GPEAroundTargetMovement Orbiter(Vector3 position, params Vector3[] targets)
+    {
+        GPEBaseMovement orbitMove = Mover("Orbiter", position);
+        GPEAroundTargetMovement orbit = orbitMove.gameObject.AddComponent<GPEAroundTargetMovement>();
+        orbit.isActivable = true;
+        GPEAroundTargetMovementData path = ScriptableObject.CreateInstance<GPEAroundTargetMovementData>();
+        path.speed = 4;
+        path.loop = true;
+        orbit.allData.couples.Add(new GPEAroundTargetMovement.GPEAroundTargetMovementCouple { data = path });
+        orbit.targets = targets.Select((p, i) => { GameObject t = Level.Make("Target" + i, p); t.SetActive(true); return t.transform; }).ToArray();
+        orbitMove.gameObject.SetActive(true);
+        return orbit;
+    }
+
     static string V(Vector3 v) => $"({v.x:0.00}, {v.y:0.00})";
 
     public static void Run()
@@ -68,15 +121,7 @@ public static class PlatformsJob
         Object.Destroy(rider.gameObject);
 
         // A falling platform: it falls half a second after being stepped on, then comes back.
-        Rigidbody2D fallBody = Body("FallingPlatform", new Vector3(20, 1200), 3, 1);
-        fallBody.drag = 2;
-        fallBody.constraints = RigidbodyConstraints2D.FreezeAll;
-        fallBody.gameObject.AddComponent<RegisterControllers>();
-        FallingPlatform falling = fallBody.gameObject.AddComponent<FallingPlatform>();
-        falling.delay = 0.5f;
-        falling.platformMover_direction = new Vector2(0, -1);
-        falling.platformMover_speed = 5;
-        fallBody.gameObject.SetActive(true);
+        FallingPlatform falling = Falling(new Vector3(20, 1200), 0.5f);
         Level.Frames(1);
         falling.StartFalling();
         for (int step = 1; step <= 3; step++)
@@ -90,21 +135,7 @@ public static class PlatformsJob
 
         // Unstable rocks: one stops at its limit and recentres once its stone is taken away; the
         // other has no block, tips past its limit and falls.
-        UnstablePlatform Rock(string name, float x, bool block)
-        {
-            Rigidbody2D body = Body(name, new Vector3(x, 1200), 4, 1);
-            body.constraints = RigidbodyConstraints2D.FreezePosition;
-            body.gravityScale = 1;
-            UnstablePlatform rock = body.gameObject.AddComponent<UnstablePlatform>();
-            rock.rotationLimit = 30;
-            rock.blockAtRotationLimit = block;
-            rock.autoRecenter = true;
-            rock.autoCenterDelay = 0.5f;
-            rock.maxDurationAutoCenter = 1;
-            body.gameObject.SetActive(true);
-            return rock;
-        }
-        UnstablePlatform rock = Rock("Rock", 40, true), fragile = Rock("FragileRock", 60, false);
+        UnstablePlatform rock = Rock("Rock", new Vector3(40, 1200), true), fragile = Rock("FragileRock", new Vector3(60, 1200), false);
         GameObject stone = Body("Stone", new Vector3(41.5f, 1200.5f), 1, 1).gameObject;
         stone.SetActive(true);
         Level.Frames(1);
@@ -129,17 +160,8 @@ public static class PlatformsJob
         turn.makeStopOnEachLoop = true;
         turn.stopDuration = 0.5f;
         wheel.allData.couples.Add(new GPERotateMovement.GPERotateMovementCouple { data = turn });
-        GPEBaseMovement orbitMove = Mover("Orbiter", new Vector3(90, 1200));
-        GPEAroundTargetMovement orbit = orbitMove.gameObject.AddComponent<GPEAroundTargetMovement>();
-        orbit.isActivable = true;
-        GPEAroundTargetMovementData path = ScriptableObject.CreateInstance<GPEAroundTargetMovementData>();
-        path.speed = 4;
-        path.loop = true;
-        orbit.allData.couples.Add(new GPEAroundTargetMovement.GPEAroundTargetMovementCouple { data = path });
-        orbit.targets = new[] { new Vector3(94, 1200), new Vector3(94, 1204), new Vector3(90, 1204), new Vector3(90, 1200) }
-            .Select((p, i) => { GameObject t = Level.Make("Target" + i, p); t.SetActive(true); return t.transform; }).ToArray();
         wheelMove.gameObject.SetActive(true);
-        orbitMove.gameObject.SetActive(true);
+        GPEAroundTargetMovement orbit = Orbiter(new Vector3(90, 1200), new Vector3(94, 1200), new Vector3(94, 1204), new Vector3(90, 1204), new Vector3(90, 1200));
 
         GPELever lever = LinksJob.Lever("Lever", new Vector3(85, 1200));
         lever.type = GPELever.LeverType.OneUse;

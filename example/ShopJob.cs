@@ -40,6 +40,32 @@ public static class ShopJob
         return slot;
     }
 
+    /// <summary>
+    /// A pot that spawns the pickables it draws from the list where it stands, each thrown up.
+    /// </summary>
+    public static RandomPickableSpawner Pot(Vector3 position, RandomList list)
+    {
+        GameObject pickable = new GameObject("Pickable");
+        pickable.SetActive(false);
+        pickable.AddComponent<MagicCustomController>().controllerType = "Pickable";
+        pickable.AddComponent<Rigidbody2D>().gravityScale = 0;
+        pickable.AddComponent<Magic.StateMachine.StateMachine>();
+        pickable.AddComponent<EjectionManager>();
+        pickable.AddComponent<InputListener>();
+        pickable.AddComponent<InGameShopItemTrigger>();
+        GenericUIObjectsList.Instance.pickablePrefab = ScriptableObject.CreateInstance<MagicAsset>();
+        GenericUIObjectsList.Instance.pickablePrefab.prefab = pickable;
+
+        GameObject pot = Level.Make("Pot", position);
+        pot.AddComponent<MagicCustomController>();
+        RandomPickableSpawner spawner = pot.AddComponent<RandomPickableSpawner>();
+        spawner.buyableRandomList = list;
+        foreach (ObjectAndWeight entry in list.objects)
+            entry.toApply = new GameAction[] { ScriptableObject.CreateInstance<EjectOnApplyDamage>() };
+        pot.SetActive(true);
+        return spawner;
+    }
+
     public static void Run()
     {
         GameRun run = SingletonNoEdit<GameRun>.singleton;
@@ -105,24 +131,7 @@ public static class ShopJob
         Offer("upgraded shop");
 
         // A pot that spawns two weighted pickables, thrown up, each sold for its item.
-        GameObject pickable = new GameObject("Pickable");
-        pickable.SetActive(false);
-        pickable.AddComponent<MagicCustomController>().controllerType = "Pickable";
-        pickable.AddComponent<Rigidbody2D>().gravityScale = 0;
-        pickable.AddComponent<Magic.StateMachine.StateMachine>();
-        pickable.AddComponent<EjectionManager>();
-        pickable.AddComponent<InputListener>();
-        pickable.AddComponent<InGameShopItemTrigger>();
-        GenericUIObjectsList.Instance.pickablePrefab = ScriptableObject.CreateInstance<MagicAsset>();
-        GenericUIObjectsList.Instance.pickablePrefab.prefab = pickable;
-
-        GameObject pot = Level.Make("Pot", new Vector3(20, 900));
-        pot.AddComponent<MagicCustomController>();
-        RandomPickableSpawner spawner = pot.AddComponent<RandomPickableSpawner>();
-        spawner.buyableRandomList = Weighted(2, (potion, 3), (bomb, 1));
-        foreach (ObjectAndWeight entry in spawner.buyableRandomList.objects)
-            entry.toApply = new GameAction[] { ScriptableObject.CreateInstance<EjectOnApplyDamage>() };
-        pot.SetActive(true);
+        Pot(new Vector3(20, 900), Weighted(2, (potion, 3), (bomb, 1)));
         Level.Frames(5);
         List<MagicCustomController> spawned = new List<MagicCustomController>();
         SingletonMagic<RegisterControllerHandler>.singleton.GetAllControllerByTypeWithTag("Pickable", new List<string>(), new List<string>(), spawned);
