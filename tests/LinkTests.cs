@@ -1,3 +1,5 @@
+using Magic.RoomEditor;
+using Magic.UI;
 using RenraNix;
 using RenraNix.Link;
 using UnityEngine;
@@ -74,5 +76,87 @@ public class LinkTests : System.IDisposable
         player.transform.position = new Vector3(40, 0);
         Level.Frames(4);
         Assert.False(bridge.activeSelf);
+    }
+
+    [Fact]
+    public void ButtonPressPlaysTheCinematicWithoutInputThenGivesInputBack()
+    {
+        GameObject camera = Level.Make("Camera", Vector3.zero);
+        camera.AddComponent<Camera>();
+        SerializedSingletonMagic<CinematicManager>.singleton.playerCamera = camera.AddComponent<PlayerCamera>();
+        camera.SetActive(true);
+        SendLinkEventOnInputListeners buttons = LinksJob.Buttons(new Vector3(0, 100), new Vector3(0, 100), new Vector3(4, 100));
+        ActivateTimeline cinematic = LinksJob.Cinematic(0.5f);
+        GPELinker link = Level.Make("Link", Vector3.zero).AddComponent<GPELinker>();
+        link.AddSenderObject(buttons, default);
+        link.AddEventReceiver(cinematic, default);
+        link.gameObject.SetActive(true);
+        UserControllableSimple player = Level.Player<UserControllableSimple>("Player", new Vector3(4, 100));
+        Level.Frames(2);
+
+        player.PressUse();
+        Level.Frames(1);
+        Assert.True(cinematic.customTimeline.IsPlaying && InputHandlerHelper.NoInput);
+        Level.Frames(25);
+        Assert.False(cinematic.customTimeline.IsPlaying || InputHandlerHelper.NoInput);
+    }
+
+    [Fact]
+    public void TimelineSignalSpawnsOnceAfterTheSpawnerDelay()
+    {
+        Timeline_GPETriggerActivation signal = Level.Make("Signal", Vector3.zero).AddComponent<Timeline_GPETriggerActivation>();
+        ObjectSpawnOnTrigger spawner = LinksJob.CrateSpawner(new Vector3(0, 200), 0.5f);
+        GPELinker link = Level.Make("Link", Vector3.zero).AddComponent<GPELinker>();
+        link.AddSenderObject(signal, default);
+        link.AddEventReceiver(spawner, default);
+        signal.gameObject.SetActive(true);
+        link.gameObject.SetActive(true);
+        Level.Frames(2);
+
+        signal.SendEventToTrigger();
+        Level.Frames(20);
+        Assert.Null(Object.FindObjectOfType<SpriteRenderer>());
+        Level.Frames(10);
+        SpriteRenderer crate = Object.FindObjectOfType<SpriteRenderer>();
+        Assert.Equal(new Vector3(0, 200), crate.transform.position);
+        Object.Destroy(crate.gameObject);
+        signal.SendEventToTrigger();
+        Level.Frames(40);
+        Assert.Null(Object.FindObjectOfType<SpriteRenderer>());
+    }
+
+    [Fact]
+    public void LinkedEventSwitchesAShownPanelSetsTheAnimatorAndEnablesTheCameraFrame()
+    {
+        Timeline_GPETriggerActivation signal = Level.Make("Signal", Vector3.zero).AddComponent<Timeline_GPETriggerActivation>();
+        GameObject target = Level.Make("Target", Vector3.zero);
+        target.AddComponent<MagicCustomController>();
+        UIModule panel = Level.Make("Panel", Vector3.zero).AddComponent<UIModule>();
+        UIModuleStateOnTrigger panelSwitch = target.AddComponent<UIModuleStateOnTrigger>();
+        panelSwitch.targets = new[] { panel };
+        panelSwitch.activationType = UIModuleStateOnTrigger.ActivationType.Switch;
+        ChangeAnimatorParamOnTrigger param = target.AddComponent<ChangeAnimatorParamOnTrigger>();
+        param.animator = target.AddComponent<Animator>();
+        param.parameterType = ChangeAnimatorParamOnTrigger.ParamType.Int;
+        param.paramName = "Step";
+        param.intParam = 3;
+        CameraFrame frame = target.AddComponent<CameraFrame>();
+        frame.enabled = false;
+        CameraFrameAutoSetup frameSetup = target.AddComponent<CameraFrameAutoSetup>();
+        GPELinkerMultiReceiver link = Level.Make("Link", Vector3.zero).AddComponent<GPELinkerMultiReceiver>();
+        link.AddSenderObject(signal, default);
+        link.AddEventReceiver(panelSwitch, default);
+        link.AddEventReceiver(param, default);
+        link.AddEventReceiver(frameSetup, default);
+        foreach (GameObject go in new[] { signal.gameObject, target, panel.gameObject, link.gameObject })
+            go.SetActive(true);
+        Level.Frames(2);
+
+        signal.SendEventToTrigger();
+        Level.Frames(2);
+
+        Assert.False(panel.IsDisplay);
+        Assert.Equal(3, param.animator.GetInteger("Step"));
+        Assert.True(frame.enabled);
     }
 }
