@@ -48,4 +48,37 @@ public class ArenaTests : System.IDisposable
         Assert.Equal(MagicEventName.activableEvent, arena.SendEvent().eventName);
         Assert.Single(arena.list);
     }
+
+    [Fact]
+    public void SpawnedEnemyIsWatchedUntilItsLifeFallsToTheTriggerValue()
+    {
+        WaitForHealthAndSendEvent rageWatch = ArenasJob.RageSpawner(ArenasJob.Enemy("Brute", Vector3.zero, 3, false), new Vector3(0, 50), 1);
+        Level.Frames(1);
+        Assert.Null(rageWatch.SendEvent());
+
+        rageWatch.GetComponentInParent<ObjectSpawnOnTrigger>().ReceiveEvent(new MagicEvent { eventName = MagicEventName.activableEvent });
+        Level.Frames(5);
+        DamageReceiver brute = rageWatch.toListen.GetComponent<DamageReceiver>();
+        FightCollider sword = Level.Make("Sword", Vector3.zero).AddComponent<FightCollider>();
+        brute.ReceiveHit(sword);
+        Assert.Null(rageWatch.SendEvent());
+        brute.ReceiveHit(sword);
+
+        Assert.Equal(MagicEventName.activableEvent, rageWatch.SendEvent()?.eventName);
+        Object.Destroy(brute.gameObject);
+    }
+
+    [Fact]
+    public void RewardAppearsOnceNoEnemyIsLeft()
+    {
+        DamageReceiver enemy = ArenasJob.Enemy("Enemy", new Vector3(0, 60), 1);
+        ArenaReward reward = ArenasJob.Reward(new Vector3(5, 60));
+        Level.Frames(3);
+        Assert.False(reward.gameObject.activeSelf);
+
+        enemy.ReceiveHit(Level.Make("Sword", Vector3.zero).AddComponent<FightCollider>());
+        Level.Frames(2);
+
+        Assert.True(reward.gameObject.activeSelf && reward.cameraInfluence.activeSelf);
+    }
 }
