@@ -64,4 +64,21 @@ public class ShopTests : System.IDisposable
         Assert.Same(c, shop.shopItemList[0].AssociatedBuyableItem);
         Assert.False(shop.shopItemList[1].gameObject.activeSelf);
     }
+
+    [Fact]
+    public void PotDropsTheItemsItDrewWhereItStandsThrownUp()
+    {
+        BuyableItem a = ShopJob.Item("A", 1), b = ShopJob.Item("B", 1);
+        RandomPickableSpawner pot = ShopJob.Pot(new Vector3(0, 1200), ShopJob.Weighted(2, (a, 1), (b, 1)));
+        Level.Frames(5);
+        List<MagicCustomController> spawned = new List<MagicCustomController>();
+        SingletonMagic<RegisterControllerHandler>.singleton.GetAllControllerByTypeWithTag("Pickable", new List<string>(), new List<string>(), spawned);
+        List<BuyableItem> dropped = spawned.Select(c => c.GetComponent<InGameShopItemTrigger>().AssociatedBuyableItem).ToList();
+        bool thrownUpHere = spawned.TrueForAll(c => c.transform.position.x == 0 && c.GetComponent<Rigidbody2D>().velocity.y > 0);
+        spawned.ForEach(c => Object.Destroy(c.gameObject));
+
+        Assert.Equal(2, dropped.Count);
+        Assert.Equal(pot.RandomBuyable, dropped);
+        Assert.True(thrownUpHere);
+    }
 }
