@@ -67,4 +67,75 @@ public class PlatformTests : System.IDisposable
         Assert.Equal(new Vector2(10, 0), player.GetComponent<Rigidbody2D>().velocity);
         Assert.Equal(Vector2.zero, other.GetComponent<Rigidbody2D>().velocity);
     }
+
+    [Fact]
+    public void FallingPlatformFallsOnlyOnceItsDelayIsOver()
+    {
+        FallingPlatform falling = PlatformsJob.Falling(new Vector3(0, 1600), 0.5f);
+        Level.Frames(1);
+
+        falling.StartFalling();
+        Level.Frames(20);
+        Assert.Equal(1600, falling.transform.position.y);
+        Level.Frames(20);
+        Assert.True(falling.transform.position.y < 1600);
+    }
+
+    [Fact]
+    public void RockTiltsUnderAPushAndFallsPastItsLimitWithoutABlock()
+    {
+        UnstablePlatform rock = PlatformsJob.Rock("Rock", new Vector3(0, 1700), false);
+        Level.Frames(1);
+
+        rock.AddForceAtPosition(new Vector2(0, -60), new Vector2(1.5f, 1700));
+        Level.Frames(5);
+        Assert.InRange(rock.GetComponent<Rigidbody2D>().rotation, -30, -1);
+        Level.Frames(100);
+        Assert.True(rock.alreadyFalling);
+    }
+
+    [Fact]
+    public void RockMassCentreIsBelowItByItsTaggedChildHeight()
+    {
+        UnstablePlatform rock = PlatformsJob.Rock("Rock", new Vector3(0, 1800), false);
+        GameObject centre = Level.Make("Centre", Vector3.zero, rock.transform);
+        centre.tag = "CenterOfMass";
+        centre.transform.localPosition = new Vector3(0, 0.8f);
+        centre.SetActive(true);
+        Level.Frames(1);
+
+        Assert.Equal(new Vector2(0, -0.8f), rock.GetComponent<Rigidbody2D>().centerOfMass);
+    }
+
+    [Fact]
+    public void BlockedRockBackToLevelTakesAPushFromItsBlockedSideAgain()
+    {
+        UnstablePlatform rock = PlatformsJob.Rock("Rock", new Vector3(0, 1900), true);
+        GameObject stone = PlatformsJob.Body("Stone", new Vector3(1.5f, 1900.5f), 1, 1).gameObject;
+        stone.SetActive(true);
+        Level.Frames(1);
+        rock.AddItemOnPlatform(stone.GetComponent<Collider2D>());
+        rock.AddForceAtPosition(new Vector2(0, -60), new Vector2(1.5f, 1900));
+        Level.Frames(100);
+        Assert.False(rock.ShouldAddForce(new Vector2(1.5f, 1900)));
+
+        stone.SetActive(false);
+        Level.Frames(100);
+        Assert.InRange(rock.GetComponent<Rigidbody2D>().rotation, -0.1f, 0.1f);
+        Assert.True(rock.ShouldAddForce(new Vector2(1.5f, 1900)));
+    }
+
+    [Fact]
+    public void OrbiterGoesFromTargetToTargetOnceActivated()
+    {
+        GPEAroundTargetMovement orbit = PlatformsJob.Orbiter(new Vector3(0, 2000), new Vector3(4, 2000), new Vector3(4, 2004), new Vector3(0, 2000));
+        Level.Frames(10);
+        Assert.Equal(new Vector3(0, 2000), orbit.transform.position);
+
+        orbit.ReceiveEvent(new MagicEvent { eventName = MagicEventName.activableEvent });
+        Level.Frames(50);
+        Assert.True(Vector2.Distance(orbit.transform.position, new Vector2(4, 2000)) < 1);
+        Level.Frames(50);
+        Assert.True(Vector2.Distance(orbit.transform.position, new Vector2(4, 2004)) < 1);
+    }
 }
