@@ -1,7 +1,7 @@
 /*
  * Smaller parts of the framework: the inspector condition attribute, contact reporting, riders of
- * a platform, controller icons, cinematics, arena wave entries, and the ejection of spawned
- * objects.
+ * a platform, controller icons, cinematics, arena wave entries, the open door state, and the
+ * ejection of spawned objects.
  */
 using System;
 using System.Collections.Generic;
