@@ -1,8 +1,7 @@
 // Arenas: one starts when the player enters its room, closes its door, spawns a brute and locks
-// the camera, ends when both enemies are killed, and a reward appears; it does not start again when the player
-// comes back. A second one starts on its trigger collider.
+// the camera, ends when both enemies are killed, and a reward appears; it does not start again
+// when the player comes back. A second one starts on its trigger collider.
 using System.Collections.Generic;
-using Magic.Packages.MagicLoading.Runtime.Loading;
 using Magic.RoomEditor;
 using Magic.Worldmap;
 using RenraNix;
@@ -59,14 +58,10 @@ public static class ArenasJob
     /// </summary>
     public static WaitForHealthAndSendEvent RageSpawner(DamageReceiver prefab, Vector3 position, float lifeValue)
     {
-        ObjectSpawnOnTrigger spawner = Level.Make(prefab.name + "Spawner", position).AddComponent<ObjectSpawnOnTrigger>();
-        MagicAsset asset = ScriptableObject.CreateInstance<MagicAsset>();
-        asset.prefab = prefab.gameObject;
-        spawner.toSpawnOnTrigger = new List<MagicAsset> { asset };
+        ObjectSpawnOnTrigger spawner = LinksJob.Spawner(prefab.gameObject, position, 0);
         WaitForHealthAndSendEvent rageWatch = Level.Make("RageWatch", position, spawner.transform).AddComponent<WaitForHealthAndSendEvent>();
         rageWatch.lifeValueTrigger = lifeValue;
         rageWatch.gameObject.SetActive(true);
-        spawner.gameObject.SetActive(true);
         return rageWatch;
     }
 

@@ -65,19 +65,27 @@ public static class LinksJob
     }
 
     /// <summary>
-    /// A spawner of a crate, an object with a sprite, on its first activation event.
+    /// A spawner of the prefab on its first activation event, after its delay.
     /// </summary>
-    public static ObjectSpawnOnTrigger CrateSpawner(Vector3 position, float delay)
+    public static ObjectSpawnOnTrigger Spawner(GameObject prefab, Vector3 position, float delay)
     {
-        GameObject cratePrefab = Level.Make("Crate", Vector3.zero);
-        cratePrefab.AddComponent<SpriteRenderer>();
-        MagicAsset crate = ScriptableObject.CreateInstance<MagicAsset>();
-        crate.prefab = cratePrefab;
-        ObjectSpawnOnTrigger spawner = Level.Make("CrateSpawner", position).AddComponent<ObjectSpawnOnTrigger>();
-        spawner.toSpawnOnTrigger = new System.Collections.Generic.List<MagicAsset> { crate };
+        MagicAsset asset = ScriptableObject.CreateInstance<MagicAsset>();
+        asset.prefab = prefab;
+        ObjectSpawnOnTrigger spawner = Level.Make(prefab.name + "Spawner", position).AddComponent<ObjectSpawnOnTrigger>();
+        spawner.toSpawnOnTrigger = new System.Collections.Generic.List<MagicAsset> { asset };
         spawner.spawnDelay = delay;
         spawner.gameObject.SetActive(true);
         return spawner;
+    }
+
+    /// <summary>
+    /// A spawner of a crate, an object with a sprite.
+    /// </summary>
+    public static ObjectSpawnOnTrigger CrateSpawner(Vector3 position, float delay)
+    {
+        GameObject crate = Level.Make("Crate", Vector3.zero);
+        crate.AddComponent<SpriteRenderer>();
+        return Spawner(crate, position, delay);
     }
 
     public static void Run()

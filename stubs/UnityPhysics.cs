@@ -37,7 +37,8 @@ namespace UnityEngine
         {
             get
             {
-                if (Quaternion.Euler(0, 0, rot).eulerAngles.z != transform.rotation.eulerAngles.z) rot = transform.rotation.eulerAngles.z;
+                float z = transform.rotation.eulerAngles.z;
+                if (Quaternion.Euler(0, 0, rot).eulerAngles.z != z) rot = z;
                 return rot;
             }
             set { rot = value; transform.rotation = Quaternion.Euler(0, 0, value); }

@@ -2,7 +2,8 @@
  * Players and what they use. A UserControllableSimple is listed by PlayerSpawner while enabled.
  * An InputListener sits on a trigger collider: a player entering is near, leaving is gone, and
  * the use input of a near player runs toRunOnPress, unless input is blocked or the listener is
- * disabled. A disabled listener still keeps who is near, but calls nobody. An InputListenerTrigger turns a listener's calls into Near, Leave and Activate.
+ * disabled. A disabled listener still keeps who is near, but calls nobody. An
+ * InputListenerTrigger turns a listener's calls into Near, Leave and Activate.
  */
 using System;
 using System.Collections.Generic;
