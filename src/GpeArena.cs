@@ -13,7 +13,7 @@ using Magic.RoomEditor;
 using Magic.Helpers;
 using System.Collections;
 
-public class GpeArena : GPETrigger, ILinkedObject, IOnEnable, IOnUpdate, IOnMakeMap
+public class GpeArena : GPETrigger, ILinkedObject, IOnEnable, IOnDisable, IOnUpdate, IOnMakeMap
 {
     /// <summary>
     /// Every setting is read through allData.CurrentData.
@@ -102,6 +102,15 @@ public class GpeArena : GPETrigger, ILinkedObject, IOnEnable, IOnUpdate, IOnMake
             // A player may not exist yet at enable, so registration waits until GetFirstPlayer
             // returns non-null.
             StartCoroutine(MagicUtility.RunWhenTrue(RegisterToEvent, CheckPlayerNotNull));
+        }
+    }
+
+    public void OnDisableBehavior()
+    {
+        // Each enable registers again, so the handler is removed here.
+        if (playerRoomChange != null)
+        {
+            playerRoomChange.OnRoomChanged -= PlayerChangedRoom;
         }
     }
 
@@ -208,7 +217,8 @@ public class GpeArena : GPETrigger, ILinkedObject, IOnEnable, IOnUpdate, IOnMake
     {
         yield return new WaitForSeconds(0.5f);
 
-        if (toAdd == roomChange.myRoom)
+        // The player must still be in this room after the wait.
+        if (playerRoomChange.myRoom == roomChange.myRoom)
         {
             // The handler unsubscribes only after a launch caused by a room change, so later room
             // entries don't relaunch the arena that way.

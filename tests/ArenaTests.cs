@@ -24,6 +24,11 @@ public class ArenaTests : System.IDisposable
         UserControllableSimple player = Level.Player<UserControllableSimple>("Player", new Vector3(-5, 3));
         Level.Frames(3);
         Assert.True(door.IsDoorOpen);
+        player.transform.position = new Vector3(5, 3);
+        Level.Frames(10);
+        player.transform.position = new Vector3(-5, 3);
+        Level.Frames(40);
+        Assert.True(door.IsDoorOpen);
 
         player.transform.position = new Vector3(5, 3);
         Level.Frames(30);
