@@ -1,4 +1,5 @@
 using Magic.RoomEditor;
+using Magic.Packages.MagicLoading.Runtime.Loading;
 using Magic.UI;
 using RenraNix;
 using RenraNix.Link;
@@ -76,6 +77,50 @@ public class LinkTests : System.IDisposable
         player.transform.position = new Vector3(40, 0);
         Level.Frames(4);
         Assert.False(bridge.activeSelf);
+
+        // The body leaves as the feet, 10 units behind, come in: the player is out and back in
+        // within one step, so this exit counts, the re-entry doesn't, and the feet's exit does.
+        Level.Box(Level.Make("Feet", new Vector3(30, 0), player.transform), 1, 1, false).gameObject.SetActive(true);
+        player.transform.position = new Vector3(50, 0);
+        Level.Frames(4);
+        player.transform.position = new Vector3(60, 0);
+        Level.Frames(4);
+        Assert.False(bridge.activeSelf);
+        player.transform.position = new Vector3(70, 0);
+        Level.Frames(4);
+        Assert.True(bridge.activeSelf);
+    }
+
+    [Fact]
+    public void PooledPlateReusedElsewhereSendsForItsFirstNewComer()
+    {
+        GameObject prefab = Level.Make("Plate", Vector3.zero);
+        Level.Box(prefab, 1, 1, true);
+        GPEPresurePlate template = prefab.AddComponent<GPEPresurePlate>();
+        template.collidingCol = prefab.AddComponent<CollidingEnumerator>();
+        template.firstColliderOnly = true;
+        template.deactivateLinkerAfterEvent = false;
+        MagicAsset asset = ScriptableObject.CreateInstance<MagicAsset>();
+        asset.prefab = prefab;
+        (GameObject plate, PooledObject pooled) = PoolManager.Instantiate(asset, new Vector3(50, 0));
+        GameObject bridge = Level.Make("Bridge", Vector3.zero);
+        GPELinker link = Level.Make("Link", Vector3.zero).AddComponent<GPELinker>();
+        link.AddSenderObject(plate.GetComponent<GPEPresurePlate>(), default);
+        link.AddEventReceiver(LinksJob.Receiver(bridge, ActiveGameObjectOnTrigger.ActivationType.Switch), default);
+        link.gameObject.SetActive(true);
+        UserControllableSimple player = Level.Player<UserControllableSimple>("Player", new Vector3(50, 0));
+        Level.Frames(4);
+        Assert.True(bridge.activeSelf);
+
+        PoolManager.Release(pooled);
+        Level.Frames(2);
+        PoolManager.Instantiate(asset, new Vector3(80, 0));
+        Level.Frames(2);
+        player.transform.position = new Vector3(80, 0);
+        Level.Frames(4);
+
+        Assert.False(bridge.activeSelf);
+        Object.Destroy(plate);
     }
 
     [Fact]

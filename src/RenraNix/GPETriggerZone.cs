@@ -4,7 +4,7 @@
  * object of its MagicCustomController, so several colliders of one character count once. Entering
  * or leaving sets needToSendEvent. SendEvent returns the shared event and marks it for clearing,
  * which happens on the next OnUpdate or at the end of the frame after UseEvent. OnInstantiate
- * clears the flags so a pooled zone starts fresh.
+ * clears the flags and the listed objects so a pooled zone starts fresh.
  */
 using Magic.Core.Loading;
 using RenraNix.Link;
@@ -49,6 +49,10 @@ namespace RenraNix
         /// </summary>
         private readonly List<GameObject> gameObjects = new List<GameObject>();
         private readonly HashSet<GameObject> checkedOnEnter = new HashSet<GameObject>();
+        /// <summary>
+        /// Objects that left and wait for their removal; a re-entry takes them out again.
+        /// </summary>
+        private readonly HashSet<GameObject> leaving = new HashSet<GameObject>();
 
         private bool firstEnterDone;
         private MagicEvent eventToSend;
@@ -87,6 +91,10 @@ namespace RenraNix
             {
                 CheckObject(obj);
             }
+            else
+            {
+                leaving.Remove(obj);
+            }
         }
 
         private void OnColExit(GameObject o)
@@ -112,7 +120,8 @@ namespace RenraNix
                 if (gameObject.activeInHierarchy)
                 {
                     // Removal waits one frame. If the object re-enters within that frame it is
-                    // still listed, so its entry is ignored.
+                    // still listed, so its entry is ignored and it stays listed.
+                    leaving.Add(obj);
                     StartCoroutine(WaitAndUnregister(obj));
                 }
                 else
@@ -129,7 +138,8 @@ namespace RenraNix
         IEnumerator WaitAndUnregister(GameObject obj)
         {
             yield return null;
-            gameObjects.Remove(obj);
+            if (leaving.Remove(obj))
+                gameObjects.Remove(obj);
         }
 
         /// <summary>
@@ -233,6 +243,8 @@ namespace RenraNix
 
         public void OnInstantiate()
         {
+            gameObjects.Clear();
+            leaving.Clear();
             firstEnterDone = false;
             needToSendEvent = false;
             needToStopEvent = false;
