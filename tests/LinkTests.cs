@@ -33,6 +33,25 @@ public class LinkTests : System.IDisposable
     }
 
     [Fact]
+    public void LinkerWithoutItsReceiverYetRunsOnAndDeliversOnceItHasOne()
+    {
+        UserControllableSimple player = Level.Player<UserControllableSimple>("Player", new Vector3(5, 0));
+        GPELever lever = LinksJob.Lever("Lever", new Vector3(5, 0));
+        GameObject a = Level.Make("A", Vector3.zero);
+        GPELinker link = Level.Make("Link", Vector3.zero).AddComponent<GPELinker>();
+        link.AddSenderObject(lever, default);
+        link.gameObject.SetActive(true);
+        Level.Frames(2);
+        player.PressUse();
+        Level.Frames(2);
+
+        link.AddEventReceiver(LinksJob.Receiver(a, ActiveGameObjectOnTrigger.ActivationType.Enable), default);
+        Level.Frames(2);
+
+        Assert.True(a.activeSelf);
+    }
+
+    [Fact]
     public void LinkerWithSeveralSendersWaitsForAllOfThem()
     {
         UserControllableSimple player = Level.Player<UserControllableSimple>("Player", new Vector3(70, 0));

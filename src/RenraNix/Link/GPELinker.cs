@@ -26,7 +26,8 @@ namespace RenraNix.Link
 
         protected override void ApplyReceiveEvent(MagicEvent eventToApply)
         {
-            this.receiverObject.ReceiveEvent(eventToApply);
+            if (receiverObject != null)
+                this.receiverObject.ReceiveEvent(eventToApply);
         }
 
         protected override void TestReceiverOtherWay(ILinkedObject sender)
