@@ -1,7 +1,8 @@
 /*
  * Drops a platform after a delay. StartFalling records the time, and Update waits delay seconds.
  * EffectiveFalling then frees the rigidbody's position constraints and turns on the inherited
- * PlatformMover push. Awake keeps the start position so Reset can put the platform back.
+ * PlatformMover push. Awake keeps the start position so Reset can put the platform back, held in
+ * place with its push off.
  */
 using Magic;
 using Magic.Helpers;
@@ -64,6 +65,10 @@ public class FallingPlatform : PlatformMover
         transform.position = startPosition;
         alreadyFalling = false;
         fallen = false;
+        // Held in place again, as before the fall, until the next StartFalling.
+        rigid.constraints = RigidbodyConstraints2D.FreezeAll;
+        rigid.velocity = Vector2.zero;
+        activated = false;
     }
     protected virtual void EffectiveFalling()
     {

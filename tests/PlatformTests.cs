@@ -79,6 +79,10 @@ public class PlatformTests : System.IDisposable
         Assert.Equal(1600, falling.transform.position.y);
         Level.Frames(20);
         Assert.True(falling.transform.position.y < 1600);
+
+        falling.Reset();
+        Level.Frames(20);
+        Assert.Equal(1600, falling.transform.position.y);
     }
 
     [Fact]
