@@ -1,8 +1,9 @@
 /*
  * Fills the shop's slot triggers. Each slot uses shopList, or an additional list when its override
  * index is set. Fixed lists put item i in slot i and hide slots with no item, while random lists
- * draw with a new seed each time and redraw any slot whose item is already shown. Slots fill at
- * play start and again when a random list changes or flags switch a slot's list.
+ * draw with a new seed each time and redraw any slot whose item is already shown, hiding it once
+ * every item is shown. Slots fill at play start and again when a random list changes or flags
+ * switch a slot's list.
  */
 using Magic;
 using RenraNix;
@@ -92,11 +93,18 @@ public class InGameShop : BasicObjectSpawner, ILootable, IFlagable
                 {
                     lootIdCpt++;
                     currentItemList = GetChosenOnes(ID + lootIdCpt, wantedShopList);
-                    BuyableItem currentSelected = currentItemList.First();
+                    BuyableItem currentSelected = currentItemList.FirstOrDefault();
                     if (currentSelected != null)
                     {
+                        // An item already shown is drawn again while the list holds one not shown
+                        // yet; otherwise the slot is hidden.
                         if (alreadyAdded.Contains(currentSelected))
-                            i--;
+                        {
+                            if (wantedShopList.randomItemList.objects.Exists(o => o.weight > 0 && !alreadyAdded.Contains(o.obj as BuyableItem)))
+                                i--;
+                            else
+                                shopItemList[i].controller.gameObject.SetActive(false);
+                        }
                         else
                         {
                             shopItemList[i].AssociatedBuyableItem = currentSelected;

@@ -39,12 +39,12 @@ public class ShopTests : System.IDisposable
     }
 
     [Fact]
-    public void RandomSlotsHoldDistinctItemsUntilAFlagSwitchesThemToTheFixedList()
+    public void RandomSlotsHoldDistinctItemsOrHideUntilAFlagSwitchesThemToTheFixedList()
     {
         BuyableItem a = ShopJob.Item("A", 1), b = ShopJob.Item("B", 1), c = ShopJob.Item("C", 1);
         ShopItemListData random = ScriptableObject.CreateInstance<ShopItemListData>();
         random.type = ShopItemListData.ShopListType.Random;
-        random.randomItemList = ShopJob.Weighted(1, (a, 1), (b, 1), (c, 1));
+        random.randomItemList = ShopJob.Weighted(1, (a, 1), (b, 1));
         ShopItemListData fixedList = ScriptableObject.CreateInstance<ShopItemListData>();
         fixedList.classicItemList = new List<BuyableItem> { c };
         fixedList.randomItemList = ShopJob.Weighted(0);
@@ -57,7 +57,8 @@ public class ShopTests : System.IDisposable
         shop.shopItemList = Enumerable.Range(0, 3).Select(i => ShopJob.Slot("S" + i, new Vector3(i * 3, 1100), null, flag)).ToList();
         go.SetActive(true);
         Level.Frames(1);
-        Assert.Equal(3, shop.shopItemList.Select(s => s.AssociatedBuyableItem).Distinct().Count());
+        Assert.Equal(new[] { a, b }, shop.shopItemList.Take(2).Select(s => s.AssociatedBuyableItem).OrderBy(i => i.name));
+        Assert.False(shop.shopItemList[2].gameObject.activeSelf);
 
         shop.SetThisFlags(new List<Flag> { flag });
 
