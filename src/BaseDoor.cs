@@ -60,8 +60,8 @@ public class BaseDoor : GPETrigger, ILinkedObject
 
     protected int doorInterractFrom;
 
-    protected int closeAnimIndex;
-    protected int openAnimIndex;
+    protected int closeAnimIndex = Animator.StringToHash(CloseTrigger);
+    protected int openAnimIndex = Animator.StringToHash(OpenTrigger);
 
     protected List<Vector3> allDoorTile;
 

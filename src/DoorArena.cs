@@ -117,7 +117,9 @@ public class DoorArena : BaseDoor, ILinkedObject, IOnStart
 
     void EffectiveDisableDoor()
     {
-        vfxDoor.gameObject.SetActive(false);
+        // A door closed again meanwhile keeps its barrier effect.
+        if (IsDoorOpen)
+            vfxDoor.gameObject.SetActive(false);
     }
 
     void StopDoorOpening()

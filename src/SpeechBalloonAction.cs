@@ -1,6 +1,6 @@
 /*
- * Starts the speech balloon on the caller's controller and stops it after stopAfter seconds. The
- * caller must be a MagicBehavior whose controller has a SpeechBalloonTrigger.
+ * Starts the speech balloon on the caller's controller and stops it after stopAfter seconds when
+ * that is set. The caller must be a MagicBehavior whose controller has a SpeechBalloonTrigger.
  */
 using Magic;
 using RenraNix;
@@ -18,10 +18,11 @@ public class SpeechBalloonAction : GameAction
             if (mb.controller.TryGetSpecificBehavior(out SpeechBalloonTrigger sbt))
             {
                 sbt.AffectiveActivate();
-                // With 0 or the default -1, StopSpeech runs right after activation.
+                // With 0, StopSpeech runs right after activation; with the default -1 the balloon
+                // is not stopped by this action.
                 if (stopAfter > 0)
                     MagicUtility.RunAfter(sbt.StopSpeech, stopAfter);
-                else
+                else if (stopAfter == 0)
                     sbt.StopSpeech();
 
             }

@@ -76,8 +76,10 @@ public class SpeechBalloonTrigger : InputListenerTrigger, IFlagable
 			if (currentDialogIndex< allData.CurrentData.dialogLineSelector.GetLines().Count - 1)//Si on ne va pas dépasser la liste on incrémente l'index
 			{
 				currentDialogIndex++;
-				instanciatedText.InputNextWasDoneFromOutside = true;
-				inputListerner.enabled = false;
+				if (instanciatedText)
+					instanciatedText.InputNextWasDoneFromOutside = true;
+				if (inputListerner)
+					inputListerner.enabled = false;
 			}
 			else//Sinon on stop l'interaction en cours et on lance les actions
 			{

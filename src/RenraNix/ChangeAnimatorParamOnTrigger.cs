@@ -14,7 +14,7 @@ namespace RenraNix
         public Animator animator;
         public ParamType parameterType = ParamType.Float;
         public string paramName;
-        public int floatParam;
+        public float floatParam;
         public int intParam;
         public bool boolParam;
 

@@ -54,13 +54,14 @@ namespace RenraNix
                 if (value != instantMoveMode)
                 {
                     nextMovementToAdd = Vector2.zero;
+                    overrideNextMove = null;
                 }
                 instantMoveMode = value;
             }
         }
 
         protected Vector2 nextMovementToAdd = Vector2.zero;
-        protected Vector2 overrideNextMove = Vector2.zero;
+        protected Vector2? overrideNextMove = null;
 
         public override void AddMovement(Vector2 force)
         {
@@ -187,10 +188,10 @@ namespace RenraNix
         {
             // A pending override replaces everything added with AddMovement for this step and is
             // used only once.
-            if (overrideNextMove != Vector2.zero)
+            if (overrideNextMove != null)
             {
-                nextMovementToAdd = overrideNextMove;
-                overrideNextMove = Vector2.zero;
+                nextMovementToAdd = overrideNextMove.Value;
+                overrideNextMove = null;
             }
         }
 
