@@ -89,25 +89,22 @@ public class LinkTests : System.IDisposable
         plateObj.SetActive(true);
         link.gameObject.SetActive(true);
         UserControllableSimple player = Level.Player<UserControllableSimple>("Player", new Vector3(40, 0));
+        bool BridgeAfterStepTo(float x)
+        {
+            player.transform.position = new Vector3(x, 0);
+            Level.Frames(4);
+            return bridge.activeSelf;
+        }
 
-        player.transform.position = new Vector3(50, 0);
-        Level.Frames(4);
-        Assert.True(bridge.activeSelf);
-        player.transform.position = new Vector3(40, 0);
-        Level.Frames(4);
-        Assert.False(bridge.activeSelf);
+        Assert.True(BridgeAfterStepTo(50));
+        Assert.False(BridgeAfterStepTo(40));
 
         // The body leaves as the feet, 10 units behind, come in: the player is out and back in
         // within one step, so this exit counts, the re-entry doesn't, and the feet's exit does.
         Level.Box(Level.Make("Feet", new Vector3(30, 0), player.transform), 1, 1, false).gameObject.SetActive(true);
-        player.transform.position = new Vector3(50, 0);
-        Level.Frames(4);
-        player.transform.position = new Vector3(60, 0);
-        Level.Frames(4);
-        Assert.False(bridge.activeSelf);
-        player.transform.position = new Vector3(70, 0);
-        Level.Frames(4);
-        Assert.True(bridge.activeSelf);
+        Assert.True(BridgeAfterStepTo(50));
+        Assert.False(BridgeAfterStepTo(60));
+        Assert.True(BridgeAfterStepTo(70));
     }
 
     [Fact]
