@@ -218,12 +218,12 @@ public class BaseDoor : GPETrigger, ILinkedObject
         // eulerAngles.z lies in [0, 360): 90 gives a horizontal LEFT door, 270 a horizontal RIGHT
         // door, and 0, 180 or 300 a vertical one; a vertical result leaves horizontalDoorDirection
         // unchanged.
-        float rotatioguangle = transform.rotation.eulerAngles.z;
+        float rotationAngle = transform.rotation.eulerAngles.z;
 
-        if (rotatioguangle > 0 && rotatioguangle < 91 || rotatioguangle > 181 && rotatioguangle < 271)
+        if (rotationAngle > 0 && rotationAngle < 91 || rotationAngle > 181 && rotationAngle < 271)
         {
             isVerticalDoor = false;
-            horizontalDoorDirection = rotatioguangle > 181 && rotatioguangle < 271 ? EHozizontalDoorDirection.RIGHT : EHozizontalDoorDirection.LEFT;
+            horizontalDoorDirection = rotationAngle > 181 && rotationAngle < 271 ? EHozizontalDoorDirection.RIGHT : EHozizontalDoorDirection.LEFT;
         }
         else
             isVerticalDoor = true;

@@ -205,15 +205,15 @@ public class GpeArena : GPETrigger, ILinkedObject, IOnEnable, IOnDisable, IOnUpd
         }
     }
 
-    void PlayerChangedRoom(RoomData toAdd)
+    void PlayerChangedRoom(RoomData newRoom)
     {
-        if (toAdd == roomChange.myRoom)
+        if (newRoom == roomChange.myRoom)
         {
-            SingletonMagic<CoroutineHandler>.singleton.StartCoroutine(WaitBeforeLaunchArenaByRoomChange(toAdd));
+            SingletonMagic<CoroutineHandler>.singleton.StartCoroutine(WaitBeforeLaunchArenaByRoomChange(newRoom));
         }
     }
 
-    IEnumerator WaitBeforeLaunchArenaByRoomChange(RoomData toAdd)
+    IEnumerator WaitBeforeLaunchArenaByRoomChange(RoomData newRoom)
     {
         yield return new WaitForSeconds(0.5f);
 

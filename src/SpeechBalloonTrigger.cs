@@ -47,11 +47,11 @@ public class SpeechBalloonTrigger : InputListenerTrigger, IFlagable
 			currentDialogIndex = 0;
 			// If the pooled instance lacks SpeechBalloonDialogTextUI, it is handed back to the
 			// pool through the pair's second element.
-			var ped = Magic.Packages.MagicLoading.Runtime.Loading.PoolManager
+			var spawned = Magic.Packages.MagicLoading.Runtime.Loading.PoolManager
 				.Instantiate(SingletonNoEdit<DialogManagerUI>.singleton.speechBallonStoryTextPrefab,transform.position+ allData.CurrentData.balloonOffset);
-			if (ped.Item1)
+			if (spawned.Item1)
 			{
-				instanciatedText = ped.Item1.GetComponent<SpeechBalloonDialogTextUI>();
+				instanciatedText = spawned.Item1.GetComponent<SpeechBalloonDialogTextUI>();
 				if (instanciatedText)
 				{
 					instanciatedText.Init(allData.CurrentData.dialogLineSelector.GetLines());
@@ -68,7 +68,7 @@ public class SpeechBalloonTrigger : InputListenerTrigger, IFlagable
 					}
 				}
 				else
-					Magic.Packages.MagicLoading.Runtime.Loading.PoolManager.Release(ped.Item2);
+					Magic.Packages.MagicLoading.Runtime.Loading.PoolManager.Release(spawned.Item2);
 			}
 		}
 		else//On continue le dialogue

@@ -59,7 +59,7 @@ public class UnstablePlatform : FallingPlatform
 	/// Set while someone is on the platform, so that the first recentering frame takes a new
 	/// snapshot of the pose to interpolate from.
 	/// </summary>
-	private bool fistTimeSinceNobodyOnMeAndDelay;
+	private bool firstTimeSinceNobodyOnMeAndDelay;
 	
 	private bool isPlayingSound;
 	private float lastAngularVelocitySign;
@@ -131,9 +131,9 @@ public class UnstablePlatform : FallingPlatform
 					// autoCenterDelay and the spin is below 1 degree per second.
 					if (timeSinceNobodyOnMe > autoCenterDelay && Mathf.Abs(rigid.angularVelocity) < 1) //Si le délai attendu est passé
 					{
-						if (fistTimeSinceNobodyOnMeAndDelay) //min du timer
+						if (firstTimeSinceNobodyOnMeAndDelay) //min du timer
 						{
-							fistTimeSinceNobodyOnMeAndDelay = false;
+							firstTimeSinceNobodyOnMeAndDelay = false;
 							lastTimeSomeoneWasOnMeRot = transform.rotation.eulerAngles.z;
 							lastTimeSomeoneWasOnMePos = transform.position;
 						}
@@ -158,7 +158,7 @@ public class UnstablePlatform : FallingPlatform
 				else
 				{
 					timeSinceNobodyOnMe = 0;
-					fistTimeSinceNobodyOnMeAndDelay = true;
+					firstTimeSinceNobodyOnMeAndDelay = true;
 				}
 			}
 		}
