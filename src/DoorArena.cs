@@ -195,8 +195,7 @@ public class DoorArena : BaseDoor, ILinkedObject, IOnStart
     /// </summary>
     void AutoUpdateHeight()
     {
-        Vector2 temp = doorCollider.offset;
-        doorCollider.offset = new Vector2(temp.x, height / 2);
+        doorCollider.offset = new Vector2(doorCollider.offset.x, height / 2);
 
         Vector2 colliderBaseSize = (doorCollider as BoxCollider2D).size;
         (doorCollider as BoxCollider2D).size = new Vector2(colliderBaseSize.x, height);

@@ -80,7 +80,7 @@ public class GpeArena : GPETrigger, ILinkedObject, IOnEnable, IOnDisable, IOnUpd
 
         eventToSend.canSendEvent = needToSendEvent;
         // needDesactivated is true only for the disable event sent on stopping.
-        eventToSend.needDesactivated = eventToSend.eventName == MagicEventName.disableEvent ? true : false;
+        eventToSend.needDesactivated = eventToSend.eventName == MagicEventName.disableEvent;
 
         // needToStopEvent is set on the next frame, and OnUpdate then clears both flags, so the
         // event stays available for at least the frame of the first SendEvent call.

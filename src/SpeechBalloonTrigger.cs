@@ -110,7 +110,7 @@ public class SpeechBalloonTrigger : InputListenerTrigger, IFlagable
 		currentDialogIndex = -1;
 		if (instanciatedText)
 			Magic.Packages.MagicLoading.Runtime.Loading.PoolManager.Release(instanciatedText.gameObject);
-		if (inputListerner && inputListerner)
+		if (inputListerner)
 			inputListerner.enabled = true;
 	}
 

@@ -39,7 +39,7 @@ public class WaitForHealthAndSendEvent : MonoBehaviour, INeedLinkFromSpawner, Re
             // With triggerOnce, the component disables itself but still returns this event.
             if (triggerOnce)
                 enabled = false;
-                return returnValue;
+            return returnValue;
         }
 
         return null;
